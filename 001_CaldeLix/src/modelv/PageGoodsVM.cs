@@ -1,0 +1,24 @@
+using CaldeLix.bean;
+using CaldeLix.bean.db;
+using CaldeLix.billLogic;
+using CaldeLix.common;
+using CaldeLix.common.service;
+using CaldeLix.message;
+using RestSharp;
+using System.Windows;
+
+namespace CaldeLix.modelv
+{
+    public class PageGoodsVM
+    {
+
+        public PageGoodsM model { set; get; }
+
+        public PageGoodsVM() {
+
+            // Created here so model is never null once constructed.
+            this.model = new PageGoodsM();
+        }
+
+    }
+}

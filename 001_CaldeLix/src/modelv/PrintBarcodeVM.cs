@@ -1,0 +1,18 @@
+using CaldeLix.model;
+using CaldeLix.util;
+
+namespace CaldeLix.modelv
+{
+    public class PrintBarcodeVM
+    {
+        public PrintBarcodeM model { get; set; }
+
+        /// <summary>
+        /// model is created here and stays non-null unless its public setter replaces it.
+        /// </summary>
+        public PrintBarcodeVM()
+        {
+            model = new PrintBarcodeM();
+        }
+    }
+}
