@@ -3,7 +3,6 @@ namespace CaldeLix
     using CaldeLix.bean;
     using CaldeLix.bean.request;
     using CaldeLix.bean.response;
-    using CaldeLix.io;
     using CaldeLix.modelv;
     using CaldeLix.utils;
     using RestSharp;

@@ -1,9 +1,6 @@
 using CaldeLix.control;
-using CaldeLix.db;
 using CaldeLix.model;
 using CaldeLix.page;
-using CaldeLix.data;
-using CaldeLix.services;
 using CaldeLix.ui;
 using CaldeLix.utils;
 using System;

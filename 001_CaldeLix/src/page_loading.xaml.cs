@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using System.Timers;
 using RestSharp;
-using ToastNotifications.Core;
 
 namespace CaldeLix {
     /// <summary>

@@ -1,18 +1,13 @@
-using CaldeLix.custom;
 using CaldeLix.modelv;
-using mymenu;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using CaldeLix.utils;
-using Consts;
-using CaldeLix.dialog;
 using CaldeLix.dao;
 using static CaldeLix.utils.Utils;
 using static Consts.PAGE_ID;
 using static Consts.CONFIG_CODE;
-using av;
 
 namespace CaldeLix
 {

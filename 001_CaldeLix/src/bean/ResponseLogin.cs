@@ -1,4 +1,3 @@
-using CaldeLix.common;
 
 namespace CaldeLix.bean
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data.SQLite;
 using System.Windows;
-using SQLite3Test.bean;
 using CaldeLix.bean.db;
 using CaldeLix.utils;
 

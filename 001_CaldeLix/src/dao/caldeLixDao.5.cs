@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using CaldeLix.utils;
 using CaldeLix.bean;
-using System.Data.Linq;
 using System.Data.Common;
 using System.Data.SQLite;
 using System.Data.Entity;
 using System.Data.Entity.Infrastructure;
 using System.Data.Entity.Validation;
-using CaldeLix.connection;
 using CaldeLix.utils;
 using System.Transactions;
 

@@ -1,4 +1,3 @@
-using CaldeLix.common;
 using System;
 using System.Collections.Generic;
 using System.Linq;

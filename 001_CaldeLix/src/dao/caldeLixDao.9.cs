@@ -1,14 +1,9 @@
 using System.Data.Entity;
-using CaldeLix.bean.shopping.common;
 using CaldeLix.bean.db;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
-using CaldeLix.common;
-using ToastNotifications;
-using ToastNotifications.Lifetime;
-using ToastNotifications.Position;
 
 namespace CaldeLix.dao
 {

@@ -1,6 +1,5 @@
 using CaldeLix.bean;
 using CaldeLix.model;
-using CaldeLix.util;
 
 using System;
 using System.Windows;

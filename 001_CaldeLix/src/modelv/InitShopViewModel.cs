@@ -1,4 +1,3 @@
-using CaldeLix.command;
 using CaldeLix.model;
 
 namespace CaldeLix.modelv

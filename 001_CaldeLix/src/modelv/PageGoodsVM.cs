@@ -1,9 +1,5 @@
 using CaldeLix.bean;
 using CaldeLix.bean.db;
-using CaldeLix.billLogic;
-using CaldeLix.common;
-using CaldeLix.common.service;
-using CaldeLix.message;
 using RestSharp;
 using System.Windows;
 

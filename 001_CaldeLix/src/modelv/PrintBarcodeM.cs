@@ -1,4 +1,3 @@
-using CaldeLix.pages.main;
 using System.Windows;
 
 namespace CaldeLix.modelv

@@ -1,5 +1,4 @@
 using CaldeLix.model;
-using CaldeLix.util;
 
 namespace CaldeLix.modelv
 {

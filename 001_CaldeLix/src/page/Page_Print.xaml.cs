@@ -25,7 +25,6 @@ using CaldeLix.dao;
 using CaldeLix.modelv;
 using CaldeLix.ui;
 using CaldeLix.utils;
-using CaldeLix.utils.Message;
 using ZXing;
 using ZXing.Common;
 using ZXing.QrCode;

@@ -1,5 +1,4 @@
 using CaldeLix.control;
-using CaldeLix.page.goods;
 using CaldeLix.page.settle;
 using CaldeLix.ui;
 using CaldeLix.utils;

@@ -5,16 +5,12 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Effects;
 using CaldeLix.modelv;
-using CaldeLix.bean.http.req;
-using CaldeLix.bean.http.res;
 using CaldeLix.bean.db;
 using RestSharp;
 using CaldeLix.utils;
 using CaldeLix.ui;
-using CaldeLix.net;
 using System.Windows.Media;
 using CaldeLix.control;
-using ToastNotifications.Messages;
 
 namespace CaldeLix.page
 {

@@ -1,4 +1,3 @@
-using CaldeLix.template;
 using CaldeLix.utils;
 using CaldeLix.bean;
 using CaldeLix.modelv;

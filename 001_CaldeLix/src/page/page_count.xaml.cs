@@ -6,7 +6,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 
 using CaldeLix.bean;
-using CaldeLix.bean.csv;
 using CaldeLix.bean.db;
 using CaldeLix.ui;
 using CaldeLix.utils;

@@ -3,20 +3,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using CaldeLix.utils;
-using CaldeLix.db;
-using CaldeLix.commom;
-using CaldeLix.datacache;
 using System.Windows.Media.Effects;
-using System.Runtime.Remoting.Channels;
 using CaldeLix.bean.db;
-using CaldeLix.net;
-using CaldeLix.widget;
-using CaldeLix.bean.http.req;
-using CaldeLix.bean.http.res;
 using CaldeLix.control;
 using CaldeLix.modelv;
 using CaldeLix.ui;
-using CaldeLix.page.paypage;
 
 namespace CaldeLix.page
 {

@@ -7,7 +7,6 @@ using CaldeLix.ui;
 using CaldeLix.bean.db;
 using CaldeLix.dao;
 using CaldeLix.bean;
-using CaldeLix.net;
 using CaldeLix.utils;
 
 namespace CaldeLix.page

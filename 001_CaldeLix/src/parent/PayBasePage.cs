@@ -4,7 +4,6 @@ using System.Text;
 using System.Windows.Controls;
 using System.Windows.Input;
 using CaldeLix.ui;
-using CaldeLix.service;
 using System.Windows.Threading;
 using System.Windows;
 using CaldeLix.utils;

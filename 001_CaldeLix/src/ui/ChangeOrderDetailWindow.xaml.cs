@@ -1,5 +1,4 @@
 using CaldeLix.bean.db;
-using CaldeLix.kit;
 using CaldeLix.modelv;
 using CaldeLix.page.settle;
 using System;

@@ -1,4 +1,3 @@
-using CaldeLix.bean.response.cloudApi;
 using CaldeLix.dao;
 using CaldeLix.ui;
 using CaldeLix.utils;

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using CaldeLix.conf;
 using System.Windows.Threading;
 using CaldeLix.modelv;
 using CaldeLix.dao;

@@ -10,8 +10,6 @@ using System.Windows.Documents.Serialization;
 using System.Collections.ObjectModel;
 using CaldeLix.utils;
 using System.Windows.Threading;
-using CaldeLix.kit;
-using CaldeLix.service;
 
 namespace CaldeLix.ui
 {

@@ -1,7 +1,6 @@
 using CaldeLix.bean.db;
 using System;
 using System.Collections.Generic;
-using ToastNotifications.Core;
 
 namespace CaldeLix.bean.response
 {

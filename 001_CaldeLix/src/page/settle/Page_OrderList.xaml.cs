@@ -20,7 +20,6 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using CaldeLix.dao;
 using CaldeLix.modelv;
-using CaldeLix.page.member;
 using CaldeLix.bean;
 using CaldeLix.bean.koubei;
 

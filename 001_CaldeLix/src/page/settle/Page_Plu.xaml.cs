@@ -12,12 +12,10 @@ using System.Collections.ObjectModel;
 using CaldeLix.modelv;
 using CaldeLix.printer;
 using CaldeLix.utils;
-using CaldeLix.bean.network;
 using System.Threading.Tasks;
 using System.Windows.Threading;
 using CaldeLix.bean.db;
 using CaldeLix.ui;
-using CaldeLix.global;
 using CaldeLix.dao;
 
 

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using CaldeLix.control;
-using CaldeLix.conf;
 using CaldeLix.modelv;
 using CaldeLix.utils;
 using CaldeLix.parent;
