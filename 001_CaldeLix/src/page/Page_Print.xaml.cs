@@ -112,7 +112,7 @@ namespace CaldeLix.page
         private Window_LikeMain _parentWin;
 
         private tbl_OrderInfo _orderInfo;
-        private InputDevice id;
+        private CaldeLix.utils.InputDevice id;
         private int NumberOfKeyboards;
         private int count = 0;
 

@@ -1,0 +1,76 @@
+using System;
+using System.Linq;
+using CaldeLix;
+using CaldeLix.bean.request;
+using CaldeLix.dao;
+using CaldeLix.utils;
+using Xunit;
+
+namespace CaldeLix.Tests
+{
+    public class UtilTests
+    {
+        // J31: the DaHua scale gets names as GB2312 area/position codes, four digits a character.
+        [Fact]
+        public void DaHuaEncodesChineseNameAsAreaPositionCodes()
+        {
+            Assert.Equal("38272591", DaHua.getHexStringM("苹果"));
+        }
+
+        // J23/J24: the receipt and drawer transport follows KEY_TICKET_TYPE (needs likedb.db).
+        [Fact]
+        public void TicketPrinterPortFollowsSetting()
+        {
+            Utils.SetLocalVal(Utils.SET_KEY_TICKET_TYPE, ((int)TicketType.Par).ToString());
+            Assert.Equal(TicketType.Par, TicketPrinterHelper.IsComTicketPrinter());
+            Utils.SetLocalVal(Utils.SET_KEY_TICKET_TYPE, "Com");
+            Assert.Equal(TicketType.Com, TicketPrinterHelper.IsComTicketPrinter());
+            Utils.SetLocalVal(Utils.SET_KEY_TICKET_TYPE, "");
+            Assert.Equal(TicketType.Usb, TicketPrinterHelper.IsComTicketPrinter());
+        }
+
+        // J26: the upload body carries the orders changed since the last upload, and only those
+        // (needs likedb.db).
+        [Fact]
+        public void UploadCarriesOnlyOrdersChangedSinceLastUpload()
+        {
+            string changed = "T" + Guid.NewGuid().ToString("N").Substring(0, 12);
+            string unchanged = "T" + Guid.NewGuid().ToString("N").Substring(0, 12);
+            Utils.SetLocalVal(Utils.SET_LAST_UPLOAD_SYN_TIME, Utils.ConvertDateTimeToInt(DateTime.Now.AddHours(-1)).ToString());
+            using (likedbEntities db = new likedbEntities())
+            {
+                db.tbl_OrderInfo.Add(NewOrder(changed, "1"));
+                db.tbl_OrderInfo.Add(NewOrder(unchanged, "0"));
+                db.SaveChanges();
+            }
+            try
+            {
+                UploadShopInfoReq req = new UploadShopInfoReq();
+                caldeLixDao.GetShopInfo(req, "S1");
+                UploadShopInfoReqEx body = new UploadShopInfoReqEx(req);
+
+                Assert.Contains(body.orderInfoList, o => o.orderId == changed);
+                Assert.DoesNotContain(body.orderInfoList, o => o.orderId == unchanged);
+            }
+            finally
+            {
+                using (likedbEntities db = new likedbEntities())
+                {
+                    db.tbl_OrderInfo.RemoveRange(db.tbl_OrderInfo.Where(o => o.orderId == changed || o.orderId == unchanged));
+                    db.SaveChanges();
+                }
+            }
+        }
+
+        private static tbl_OrderInfo NewOrder(string orderId, string isModified)
+        {
+            DateTime now = DateTime.Now;
+            return new tbl_OrderInfo
+            {
+                orderId = orderId, shopId = "S1", saleAmount = 10, orderStatus = "01", paymentMode = "01",
+                clerkId = "U1", orderPic = "", orderPicName = "", orderTime = now, insertDatetime = now,
+                updateDatetime = now, delFlg = "0", isModified = isModified, vipId = ""
+            };
+        }
+    }
+}
