@@ -110,7 +110,7 @@ namespace CaldeLix
 
                 request.AddHeader("Content-Type", "application/json; charset=utf-8");
                 request.AddHeader("Accept", "application/json");
-                client.ExecuteAsync<GoodsResultRes>(request,response =>
+                client.ExecuteAsync<UploadGoodsInfoRes>(request,response =>
                 {
                         int returnCode = -1;                      
                         int existCode = 0;

@@ -22,6 +22,7 @@ using RestSharp.Extensions;
 using RestSharp.Serializers;
 using System.ComponentModel;
 using System.Data;
+using UpdateInfo = CaldeLixRepair.UpdateInfo;
 namespace CaldeLix
 {
     /// <summary>
@@ -1043,7 +1044,7 @@ namespace CaldeLix
            DispatcherPriority.Normal,
            new DeleLoadingFunc(LoadingFunc), 98, "正在载入程序...");
             Thread.Sleep(100);
-            Boolean exist =  caldeLixDao.ScanBarcode("1234567890123", "000001");
+            Boolean exist =  caldeLixDao.ScanBarcode("1234567890123", "000001") != null;
 
             Application.Current.Dispatcher.Invoke(
            DispatcherPriority.Normal,

@@ -121,6 +121,50 @@ namespace CaldeLix.dao
             }
         }
 
+        /// <summary>
+        /// 挂单件数（条件同 GetHangUpOrderInfoList）
+        /// </summary>
+        public static int GetHangUpOrderCounts()
+        {
+            using (likedbEntities likedbEntities = new likedbEntities())
+            {
+                return likedbEntities.tbl_OrderInfo.Where(c => c.orderStatus == "02").Where(c => c.delFlg == "0").Count();
+            }
+        }
+
+        /// <summary>
+        /// 店铺的挂单一览（新的在前），带店员名称。店员名称取不到时显示店员ID。没有挂单时返回 null。
+        /// </summary>
+        public static List<CaldeLix.bean.db.OrderInfo> GetHangUpOrderInfoListNM(string shopId)
+        {
+            using (likedbEntities likedbEntities = new likedbEntities())
+            {
+                var query = likedbEntities.tbl_OrderInfo
+                    .Where(c => c.orderStatus == "02")
+                    .Where(c => c.delFlg == "0")
+                    .Where(c => c.shopId == shopId)
+                    .OrderByDescending(c => c.orderTime);
+
+                if (!query.Any())
+                {
+                    return null;
+                }
+
+                List<CaldeLix.bean.db.OrderInfo> list = new List<CaldeLix.bean.db.OrderInfo>();
+                foreach (tbl_OrderInfo c in query.ToList())
+                {
+                    string clerkId = c.clerkId;
+                    CaldeLix.bean.db.OrderInfo order = new CaldeLix.bean.db.OrderInfo(c);
+                    order.clerkNm = (from u in likedbEntities.tbl_UserInfo
+                                     join p in likedbEntities.tbl_PersonInfo on u.personId equals p.personId
+                                     where u.userId == clerkId && u.delFlg == "0" && p.delFlg == "0"
+                                     select p.personName).FirstOrDefault() ?? clerkId;
+                    list.Add(order);
+                }
+                return list;
+            }
+        }
+
         public static List<tbl_OrderInfo> GetOrderInfoList(DateTime fromT, DateTime toT)
         {
             using (var dbEntity = new likedbEntities())

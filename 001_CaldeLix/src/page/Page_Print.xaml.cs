@@ -2436,7 +2436,7 @@ namespace CaldeLix.page
             request.AddUrlSegment("shopId", mShopId);
             request.AddHeader("Content-Type", "application/json; charset=utf-8");
             request.AddHeader("Accept", "application/json");
-            client.ExecuteAsync<GoodsResultRes>(request,
+            client.ExecuteAsync<UploadGoodsInfoRes>(request,
                                                 response =>
                                                     {
                                                         var returnCode = -1;
