@@ -1,7 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Windows;
 using CaldeLix.utils;
+using CaldeLix.dao;
 using CaldeLix;
 using System.Management;
 
@@ -47,6 +49,10 @@ namespace CaldeLix
 
         public App()
         {
+            // likedb.db and the other relative files live beside the exe, whatever folder started it.
+            Environment.CurrentDirectory = AppContext.BaseDirectory;
+            // A first start creates the tables before Page_Loading's first EF query.
+            caldeLixDao.CreateDB();
             this.DispatcherUnhandledException += App_DispatcherUnhandledException;
         }
         void App_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)

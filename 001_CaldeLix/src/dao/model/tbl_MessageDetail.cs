@@ -1,6 +1,6 @@
 using System;
 
-namespace CaldeLix.dao.model {
+namespace CaldeLix {
     /// <summary>
     /// 消息推送明細表实体
     /// </summary>

@@ -1,6 +1,6 @@
 using System;
 
-namespace CaldeLix.dao.model {
+namespace CaldeLix {
     /// <summary>
     /// 多种条码绑定表操作类
     /// </summary>

@@ -1,6 +1,6 @@
 using System;
 
-namespace CaldeLix.dao.model {
+namespace CaldeLix {
     /// <summary>
     /// 虚拟商品主表操作类
     /// </summary>
