@@ -276,6 +276,60 @@ namespace CaldeLix.page.settle
             return insertByBarcode(barcode, false);
         }
 
+        /// <summary>
+        /// 条码扫描：一品多码的条码按主码(vid)合并到同一行并用主码价格，其他条码按条码合并。
+        /// 本地没有的条码打开新商品录入窗口；录入成功后由 ShowAddGoodsDlg 重新扫描。
+        /// Typed (isSearchBox) and scanned codes are looked up alike.
+        /// </summary>
+        public bool insertByBarcode(string barcode, bool isSearchBox)
+        {
+            string vid = "";
+            using (var dao = new likedbEntities())
+            {
+                var multiCode = dao.tbl_MultiCodeAssociationInfo.Where(c => c.goodsBarCode == barcode && c.shopId == this.mShopId && c.delFlg == "0");
+                if (multiCode.Any())
+                {
+                    vid = multiCode.First().virtualGoodsId;
+                }
+            }
+
+            if (vid != "" && OrderDetailInfo.Any(c => vid.Equals(c.vid)))
+            {
+                scanExistedVid(vid);
+                return true;
+            }
+            if (vid == "" && OrderDetailInfo.Any(c => barcode.Equals(c.goodsBarCode)))
+            {
+                scanExisted(barcode);
+                return true;
+            }
+
+            tbl_GoodsInfo goodsInfo = caldeLixDao.ScanBarcode(barcode, mShopId);
+            if (goodsInfo == null)
+            {
+                ShowAddGoodsDlg(barcode);
+                return false;
+            }
+            if (vid != "")
+            {
+                using (var dao = new likedbEntities())
+                {
+                    var virtualGoods = dao.tbl_VirtualGoodsInfo.Where(c => c.virtualGoodsId == vid && c.shopId == this.mShopId && c.delFlg == "0").FirstOrDefault();
+                    if (virtualGoods != null)
+                    {
+                        goodsInfo.goodsName = virtualGoods.virtualGoodsName;
+                        goodsInfo.goodsSellPrice = virtualGoods.virtualGoodsSellPrice;
+                        goodsInfo.goodsVipSelPrice = virtualGoods.virtualGoodsVipSelPrice;
+                        goodsInfo.goodsBid = virtualGoods.virtualGoodsBid;
+                    }
+                }
+            }
+            // goodsQuantity of tbl_GoodsInfo is the stock; a scan sells one.
+            goodsInfo.goodsQuantity = 1;
+            scanNew(goodsInfo, vid);
+            return true;
+        }
+
         
         #region 扫描已经存在订单详细
         private void scanExisted(string barcode)
