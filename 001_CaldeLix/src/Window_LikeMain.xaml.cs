@@ -1138,7 +1138,7 @@ namespace CaldeLix
         /// 管理
         /// </summary>
 
-        private Page_Manage PAGE_MANAGE;
+        private Page_Manage_Goods PAGE_MANAGE;
         private void frame_page_manage_Loaded(object sender, RoutedEventArgs e)
         {
             NavigateManage();

@@ -32,6 +32,7 @@ using MessageBox = System.Windows.Forms.MessageBox;
 using Message = System.Windows.Forms.Message;
 using RestClient = RestSharp.RestClient;
 using RestRequest = RestSharp.RestRequest;
+using RestSharp;
 
 namespace CaldeLix.page
 {
@@ -112,7 +113,7 @@ namespace CaldeLix.page
         private Window_LikeMain _parentWin;
 
         private tbl_OrderInfo _orderInfo;
-        private InputDevice id;
+        private CaldeLix.utils.InputDevice id;
         private int NumberOfKeyboards;
         private int count = 0;
 
@@ -1603,7 +1604,7 @@ namespace CaldeLix.page
 
             //启动异步打印过程
             _xpsWriter.WriteAsync(_fixedDoc, _printTicket);
-            ui.Owner = ParentWindow;
+            ui.Owner = Window.GetWindow(this);
             ui.ShowDialog();
         }
 
@@ -1674,7 +1675,7 @@ namespace CaldeLix.page
         /// <param name="price">商品价格</param>
         /// <param name="barcode">商品条码</param>
         /// <param name="bid">进价</param>
-        private void UpdateGoods(string goodsName, string price, string barcode, string bid)
+        internal static void UpdateGoods(GoodsInfo mCurGoodsInfo, string mShopId, string mUserId, string goodsName, string price, string barcode, string bid, InsertGoodsFunc insertFunc)
         {
             var uploadGoodsInfoReq = new UploadGoodsInfoReq();
 
@@ -1709,7 +1710,7 @@ namespace CaldeLix.page
             uploadGoodsInfoReq.hardWareNumber = Utils.GetLocalVal("TABLET_SERIALN_NUMBER");
             uploadGoodsInfoReq.operationForm = "收银端WIN";
 
-            insertGoodsService(uploadGoodsInfoReq);
+            insertGoodsService(uploadGoodsInfoReq, insertFunc);
         }
 
         /// <summary>
@@ -1746,10 +1747,10 @@ namespace CaldeLix.page
             uploadGoodsInfoReq.hardWareNumber = Utils.GetLocalVal("TABLET_SERIALN_NUMBER");
             uploadGoodsInfoReq.operationForm = "收银端WIN";
 
-            insertGoodsService(uploadGoodsInfoReq);
+            insertGoodsService(uploadGoodsInfoReq, InsertFunc);
         }
 
-        private void insertGoodsService(UploadGoodsInfoReq uploadGoodsInfoReq)
+        internal static void insertGoodsService(UploadGoodsInfoReq uploadGoodsInfoReq, InsertGoodsFunc insertFunc)
         {
             GoodsInfo goodsInfo = uploadGoodsInfoReq.goodsInfo;
 
@@ -1788,7 +1789,7 @@ namespace CaldeLix.page
                                                             object[] obj = {returnCode, existCode, goods};
                                                             System.Windows.Application.Current.Dispatcher.Invoke(
                                                                 DispatcherPriority.Normal,
-                                                                new InsertGoodsFunc(InsertFunc),
+                                                                insertFunc,
                                                                 obj);
                                                         });
         }
@@ -1855,13 +1856,13 @@ namespace CaldeLix.page
             ClearInput();
         }
 
-        private void removeGoodsService(GoodsInfo goodsInfo)
+        internal static void removeGoodsService(GoodsInfo goodsInfo, string userId, DelRemoveGoodsFunc removeFunc)
         {
             var client = new RestClient(Consts.HOST);
             var request = new RestRequest("/likeServer/delGoodsInfo/{shopId}/{goodsId}", RestSharp.Method.DELETE);
             request.AddParameter("operationForm", "Windows");
             request.AddParameter("hardWareNumber", Utils.GetLocalVal("TABLET_SERIALN_NUMBER"));
-            request.AddParameter("operator", mUserId);
+            request.AddParameter("operator", userId);
             request.AddUrlSegment("shopId", goodsInfo.shopId);
             request.AddUrlSegment("goodsId", goodsInfo.goodsId);
             request.AddHeader("Content-Type", "application/json; charset=utf-8");
@@ -1888,7 +1889,7 @@ namespace CaldeLix.page
                                                             object[] obj = {returnCode, existCode};
                                                             System.Windows.Application.Current.Dispatcher.Invoke(
                                                                 DispatcherPriority.Normal,
-                                                                new DelRemoveGoodsFunc(RemoveGoodsFunc),
+                                                                removeFunc,
                                                                 obj);
                                                         });
         }

@@ -62,7 +62,7 @@ namespace CaldeLix.page
         private HwndSource source;
         private Page_Sub_Pay PAGE_SUB_PAY;
         private Page_Back_Order PAGE_BACK_ORDER;
-        private Page_Add_Goods PAGE_ADD_GOODS;
+        private Window_InsertGoods PAGE_ADD_GOODS;
         private TabButton lastSelect;
         private CaldeLix.page.settle.Page_OrderList PAGE_ORDER_LIST;
         private CaldeLix.page.settle.Page_Plu PAGE_PLU;
@@ -907,7 +907,7 @@ namespace CaldeLix.page
                 }
                 else
                 {
-                    ParentWindow.ShowMessage("没有找到为此Plucode码的商品");
+                    ParentWindow.ShowMessage("没有找到为此Plucode码的商品", 2);
                     ret = false;
                 }
             }

@@ -58,7 +58,7 @@ namespace CaldeLix.ui
             tbl_ShopInfo tshop = caldeLixDao.GetShopInfo(mShopId);
             DaHuaPluUploadHelper duUploadHelper = new DaHuaPluUploadHelper(tshop, mGoodsinfo)
             {
-                progressUpdateProc = new ProgressUpdateProc(CallUpdateProgress)
+                progressUpdateProc = new DaHuaPluUploadHelper.ProgressUpdateProc(CallUpdateProgress)
             };
 
             duUploadHelper.Start(); 

@@ -33,15 +33,15 @@ namespace CaldeLix.ui
         public void onWritingCompleted(object sender, WritingCompletedEventArgs e)
         {
 
-            // The owner must be a Window_Print, or this cast throws. The same cast is used for
-            // both outcomes.
+            // The owner is a Window_Print, or the main window when the print page runs in its
+            // tab. Both outcomes are reported to it.
             if (e.Cancelled == true)
             {
-                ((CaldeLix.page.Window_Print)this.Owner).ShowMessage("打印取消", 1);
+                ShowOwnerMessage("打印取消", 1);
             }
             else
             {
-                ((CaldeLix.page.Window_Print)this.Owner).ShowMessage("打印完成", 0);
+                ShowOwnerMessage("打印完成", 0);
 
             }
 
@@ -49,6 +49,18 @@ namespace CaldeLix.ui
             // cancelled, so the owner learns which one from the message above.
             this.DialogResult = true;
 
+        }
+
+        private void ShowOwnerMessage(string msg, int level)
+        {
+            if (this.Owner is CaldeLix.page.Window_Print)
+            {
+                ((CaldeLix.page.Window_Print)this.Owner).ShowMessage(msg, level);
+            }
+            else
+            {
+                ((Window_LikeMain)this.Owner).ShowMessage(msg, level);
+            }
         }
 
 

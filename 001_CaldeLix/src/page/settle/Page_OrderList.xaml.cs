@@ -1068,7 +1068,7 @@ namespace CaldeLix.page.settle
 
         private Page_Back_Order PAGE_BACK_ORDER;
 
-        private Page_Add_Goods PAGE_ADD_GOODS;
+        private Window_InsertGoods PAGE_ADD_GOODS;
 
         private void PayFinish(tbl_OrderInfo orderInfo, double cashReceipt, double oddChange, double preferentialPrice, Consts.SET_PAY_WAY payType)
         {
