@@ -85,6 +85,20 @@ namespace CaldeLix.page
             BaseModel.ShowMessage(vm.model, msg, level);
         }
 
+        /// <summary>
+        /// In the tab the main window dims itself behind the dialog. In Window_Goods the dialog
+        /// belongs to that window, whose opener keeps the main window dimmed.
+        /// </summary>
+        private bool ShowConfirm(string msg)
+        {
+            Window owner = Window.GetWindow(this);
+            if (owner == ParentWindow)
+            {
+                return ParentWindow.ShowConfirmDialog(msg);
+            }
+            return new ConfirmDialogWindow(msg) { Owner = owner }.ShowDialog() == true;
+        }
+
         #region 键盘
 
         /// <summary>
@@ -482,7 +496,7 @@ namespace CaldeLix.page
                 ShowMessage("请输入商品名称、售价和进价。", 1);
                 return;
             }
-            if (!ParentWindow.ShowConfirmDialog("确定修改商品吗？\n可以随时修改或删除商品。"))
+            if (!ShowConfirm("确定修改商品吗？\n可以随时修改或删除商品。"))
             {
                 return;
             }
@@ -535,7 +549,7 @@ namespace CaldeLix.page
             {
                 return;
             }
-            if (!ParentWindow.ShowConfirmDialog("确定删除商品【" + mCurGoodsInfo.goodsName + "】吗？"))
+            if (!ShowConfirm("确定删除商品【" + mCurGoodsInfo.goodsName + "】吗？"))
             {
                 return;
             }
@@ -616,7 +630,7 @@ namespace CaldeLix.page
                     return;
                 }
             }
-            else if (!ParentWindow.ShowConfirmDialog("确定把全部散称商品上传到电子秤吗？"))
+            else if (!ShowConfirm("确定把全部散称商品上传到电子秤吗？"))
             {
                 return;
             }
