@@ -53,6 +53,8 @@ namespace CaldeLix
             Environment.CurrentDirectory = AppContext.BaseDirectory;
             // A first start creates the tables before Page_Loading's first EF query.
             caldeLixDao.CreateDB();
+            // The receipt printer's GB2312 text needs the code-page encodings, which .NET leaves unregistered.
+            System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
             this.DispatcherUnhandledException += App_DispatcherUnhandledException;
         }
         void App_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)

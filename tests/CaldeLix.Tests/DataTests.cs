@@ -1,10 +1,10 @@
 using System;
 using System.Collections;
-using System.Configuration;
 using System.Data.Entity;
 using System.IO;
 using System.Linq;
 using CaldeLix.dao;
+using CaldeLix.utils;
 using Xunit;
 
 namespace CaldeLix.Tests
@@ -139,25 +139,24 @@ namespace CaldeLix.Tests
         }
 
         /// <summary>
-        /// The two halves of Utils.GetLocalVal/SetLocalVal (Utils itself cannot load off Windows):
-        /// tbl_Config, and App.config when the lookup fails.
+        /// Utils.GetLocalVal falls back to App.config only while the lookup in tbl_Config fails;
+        /// SetLocalVal stores into tbl_Config, which then answers.
         /// </summary>
         [LikeDbFact]
         public void SettingsComeFromAppConfigUntilStored()
         {
             Environment.CurrentDirectory = AppContext.BaseDirectory;
             File.Delete("likedb.db");
-            // no tables yet: the lookup fails (null) and the program's App.config answers
-            Assert.Null(caldeLixDao.GetConfigInfo("KEY_ORDER_NO_SEQ"));
-            Assert.Equal("10001", ConfigurationManager.AppSettings["KEY_ORDER_NO_SEQ"]);
-            Assert.Equal("http://127.0.0.1:8080", ConfigurationManager.AppSettings["HOST"]);
-            Assert.True(string.IsNullOrEmpty(ConfigurationManager.AppSettings["SHOP_ID"]));
+            // no tables yet: the lookup fails and the program's App.config answers
+            Assert.Equal("10001", Utils.GetLocalVal(Utils.SET_KEY_ORDER_NO_SEQ));
+            Assert.Equal("http://127.0.0.1:8080", Utils.getAppCfg("HOST"));
+            Assert.True(string.IsNullOrEmpty(Utils.GetLocalVal("SHOP_ID")));
 
             LikeDb.Fresh();
-            Assert.Equal("", caldeLixDao.GetConfigInfo("PHONE_NUM"));
-            Assert.Equal(1, caldeLixDao.UpdateCfgInfo("PHONE_NUM", "13800000000"));
-            Assert.Equal(1, caldeLixDao.UpdateCfgInfo("PHONE_NUM", "13900000000"));
-            Assert.Equal("13900000000", caldeLixDao.GetConfigInfo("PHONE_NUM"));
+            Assert.Equal("", Utils.GetLocalVal("PHONE_NUM"));
+            Utils.SetLocalVal("PHONE_NUM", "13800000000");
+            Utils.SetLocalVal("PHONE_NUM", "13900000000");
+            Assert.Equal("13900000000", Utils.GetLocalVal("PHONE_NUM"));
         }
     }
 }

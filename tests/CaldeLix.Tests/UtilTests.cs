@@ -8,6 +8,7 @@ using Xunit;
 
 namespace CaldeLix.Tests
 {
+    [Collection(LikeDbCollection.Name)]
     public class UtilTests
     {
         // J31: the DaHua scale gets names as GB2312 area/position codes, four digits a character.
@@ -17,10 +18,11 @@ namespace CaldeLix.Tests
             Assert.Equal("38272591", DaHua.getHexStringM("苹果"));
         }
 
-        // J23/J24: the receipt and drawer transport follows KEY_TICKET_TYPE (needs likedb.db).
-        [Fact]
+        // J23/J24: the receipt and drawer transport follows KEY_TICKET_TYPE.
+        [LikeDbFact]
         public void TicketPrinterPortFollowsSetting()
         {
+            LikeDb.Fresh();
             Utils.SetLocalVal(Utils.SET_KEY_TICKET_TYPE, ((int)TicketType.Par).ToString());
             Assert.Equal(TicketType.Par, TicketPrinterHelper.IsComTicketPrinter());
             Utils.SetLocalVal(Utils.SET_KEY_TICKET_TYPE, "Com");
@@ -29,11 +31,12 @@ namespace CaldeLix.Tests
             Assert.Equal(TicketType.Usb, TicketPrinterHelper.IsComTicketPrinter());
         }
 
-        // J26: the upload body carries the orders changed since the last upload, and only those
-        // (needs likedb.db).
-        [Fact]
+        // J26: the upload carries the orders changed since the last upload, and only those
+        // (UploadShopInfoReqEx wraps them in WPF-bound beans, which cannot load off Windows).
+        [LikeDbFact]
         public void UploadCarriesOnlyOrdersChangedSinceLastUpload()
         {
+            LikeDb.Fresh();
             string changed = "T" + Guid.NewGuid().ToString("N").Substring(0, 12);
             string unchanged = "T" + Guid.NewGuid().ToString("N").Substring(0, 12);
             Utils.SetLocalVal(Utils.SET_LAST_UPLOAD_SYN_TIME, Utils.ConvertDateTimeToInt(DateTime.Now.AddHours(-1)).ToString());
@@ -47,10 +50,9 @@ namespace CaldeLix.Tests
             {
                 UploadShopInfoReq req = new UploadShopInfoReq();
                 caldeLixDao.GetShopInfo(req, "S1");
-                UploadShopInfoReqEx body = new UploadShopInfoReqEx(req);
 
-                Assert.Contains(body.orderInfoList, o => o.orderId == changed);
-                Assert.DoesNotContain(body.orderInfoList, o => o.orderId == unchanged);
+                Assert.Contains(req.orderInfoList, o => o.orderId == changed);
+                Assert.DoesNotContain(req.orderInfoList, o => o.orderId == unchanged);
             }
             finally
             {

@@ -657,7 +657,7 @@ namespace CaldeLix.utils
         /// <summary>
         /// 親コントロールから子コントロールを見つける。
         /// </summary>
-        public static childItem FindVisualChild<childItem>(DependencyObject obj) where childItem : DependencyObject
+        public static childItem FindVisualChild<childItem>(DependencyObject obj) where childItem : class
         {
             // Depth-first search that returns the first match in tree order, or null. It walks
             // only the visual tree, so templated parts exist only after the element has loaded.
@@ -665,7 +665,7 @@ namespace CaldeLix.utils
             {
                 DependencyObject child = VisualTreeHelper.GetChild(obj, i);
                 if (child != null && child is childItem)
-                    return (childItem)child;
+                    return child as childItem;
                 else
                 {
                     childItem childOfChild = FindVisualChild<childItem>(child);
