@@ -206,6 +206,7 @@ namespace CaldeLixRepair
                 {
                     ClearTmpFile();
                     UpdateProgress(100, "解压文件失败, 点击 确定 启动程序。");
+                    btnOK.Visibility = Visibility.Visible;
                     return;
                 }
 
@@ -225,6 +226,25 @@ namespace CaldeLixRepair
                 }
                 catch (Exception ex)
                 {
+                    // 复制失败，用备份恢复原文件
+                    foreach (CopyInfo copyInfo in updateInfo.flist)
+                    {
+                        try
+                        {
+                            string bakPath = UPDATE_TMP_ROLL_BACK_FOLDER + "/" + copyInfo.src;
+                            if (File.Exists(bakPath))
+                            {
+                                File.Copy(bakPath, copyInfo.dest, true);
+                            }
+                        }
+                        catch (Exception ex3)
+                        {
+                        }
+                    }
+                    ClearTmpFile();
+                    UpdateProgress(100, "文件更新失败, 已恢复原文件, 点击 确定 启动程序。");
+                    btnOK.Visibility = Visibility.Visible;
+                    return;
                 }
 
                 DoClear();

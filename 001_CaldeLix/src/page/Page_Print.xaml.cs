@@ -1391,7 +1391,7 @@ namespace CaldeLix.page
             var morePage = true;
             RemoveHook();
             SearchGoodsWindow pageSeleOrder = new SearchGoodsWindow();
-            pageSeleOrder.Owner = ParentWindow;
+            pageSeleOrder.Owner = Window.GetWindow(this);
             var ret = pageSeleOrder.ShowDialog();
             if (ret == null || !ret.Value)
             {
@@ -1930,7 +1930,7 @@ namespace CaldeLix.page
         {
             var morePage = true;
             Dlg_Shelf_Label_Setting pageSeleOrder = new Dlg_Shelf_Label_Setting();
-            pageSeleOrder.Owner = ParentWindow;
+            pageSeleOrder.Owner = Window.GetWindow(this);
             var ret = pageSeleOrder.ShowDialog();
             if (ret == null || !ret.Value)
             {
@@ -2605,7 +2605,7 @@ namespace CaldeLix.page
             {
                 string msg = "确定清除当前打印列表吗？";
                 ConfirmDialogWindow inputWin = new ConfirmDialogWindow(msg);
-                inputWin.Owner = ParentWindow;
+                inputWin.Owner = Window.GetWindow(this);
                 var dialogResult = inputWin.ShowDialog();
                 if (dialogResult == null || !dialogResult.Value)
                 {

@@ -58,6 +58,12 @@ namespace CaldeLix.page
                 e.Handled = true;
                 Close();
             }
+            // Enter ends a scan on its key-up; like the main window's hook, the key-down is
+            // consumed so that it does not click the focused button.
+            else if (e.Key == Key.Enter)
+            {
+                e.Handled = true;
+            }
         }
 
         /// <summary>
