@@ -116,7 +116,7 @@ namespace CloudServer
                 case "delGoodsInfo":
                     return DelGoodsInfo(c.S(1), c.S(2), c);
                 case "vip":
-                    return c.S(1) == "addVipInfo" ? AddVipInfo(c.S(2), c) : c.S(1) == "getVipInfo" ? GetVipInfo(c.S(2), c) : null;
+                    return c.S(1) == "addVipInfo" ? AddVipInfo(c.S(2), c) : null;
             }
             return null;
         }
@@ -270,13 +270,13 @@ namespace CloudServer
 
         /// <summary>
         /// SettlementInfo (all numbers) over the uploaded paid/refunded orders whose orderTime lies in
-        /// [startDatetime, endDatetime]; a date-only end (or one at 00:00:00) includes that whole day, "yyyy-MM" a whole
-        /// month. The *Per figures compare with the period of the same length just before. returnCode 1 = no sales.
+        /// [startDatetime, endDatetime): page_count sends 00:00 of the day (or the 1st of the month) and 00:00 of the
+        /// day (month) after. The *Per figures compare with the period of the same length just before. returnCode 1 = no sales.
         /// </summary>
         private JsonNode GetSettlementInfo(string shopId, Call c)
         {
             var f = new Dictionary<string, double> { ["returnCode"] = -1 };
-            if (ShopOk(shopId) && Time(c.P("startDatetime"), false, out var from) && Time(c.P("endDatetime"), true, out var to) && from < to)
+            if (ShopOk(shopId) && Time(c.P("startDatetime"), out var from) && Time(c.P("endDatetime"), out var to) && from < to)
             {
                 f = Figures(from, to);
                 var prev = Figures(from - (to - from), from);
@@ -333,31 +333,9 @@ namespace CloudServer
             return f;
         }
 
-        /// <summary>Epoch s/ms, "yyyy-MM" (a month), a date or a date and time. As an end bound the result is exclusive.</summary>
-        private static bool Time(string s, bool end, out DateTime t)
-        {
-            t = default;
-            s = s?.Trim();
-            if (string.IsNullOrEmpty(s)) return false;
-            var inv = CultureInfo.InvariantCulture;
-            if (s.Length >= 10 && s.All(char.IsDigit))
-            {
-                var n = long.Parse(s);
-                t = Local(s.Length > 10 ? n / 1000 : n);
-            }
-            else if (DateTime.TryParseExact(s, new[] { "yyyy-MM", "yyyy/MM", "yyyyMM", "yyyy-M", "yyyy/M" }, inv, DateTimeStyles.None, out t))
-            {
-                if (end) t = t.AddMonths(1);
-                return true;
-            }
-            else if (!DateTime.TryParse(s, inv, DateTimeStyles.None, out t) && !DateTime.TryParse(s, CultureInfo.CurrentCulture, DateTimeStyles.None, out t)
-                && !DateTime.TryParseExact(s, "yyyyMMdd", inv, DateTimeStyles.None, out t))
-            {
-                return false;
-            }
-            if (end) t = t.TimeOfDay == TimeSpan.Zero ? t.AddDays(1) : t.AddSeconds(1);
-            return true;
-        }
+        /// <summary>CountM's "yyyy-MM-dd HH:mm:ss" (local time); the end it sends is already exclusive.</summary>
+        private static bool Time(string s, out DateTime t) =>
+            DateTime.TryParseExact(s?.Trim(), "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out t);
 
         // ---- purchase orders ----
 
@@ -543,17 +521,6 @@ namespace CloudServer
             res["msg"] = "会员登记成功";
             res["vipInfo"] = VipReply(v);
             return res;
-        }
-
-        /// <summary>Query phoneNumber or vipId. Reply: AddVipInfoRes.</summary>
-        private JsonNode GetVipInfo(string shopId, Call c)
-        {
-            var phone = c.P("phoneNumber");
-            var vipId = c.P("vipId");
-            var v = T("vips").FirstOrDefault(x => Str(x, "shopId") == shopId && Str(x, "delFlg") == "0"
-                && ((phone != null && Str(x, "phoneNumber") == phone) || (vipId != null && Str(x, "vipId") == vipId)));
-            if (!ShopOk(shopId) || v == null) return new JsonObject { ["returnCode"] = -1, ["msg"] = "没有找到会员", ["vipInfo"] = null };
-            return new JsonObject { ["returnCode"] = 0, ["msg"] = "", ["vipInfo"] = VipReply(v) };
         }
     }
 }
