@@ -104,6 +104,15 @@ namespace CaldeLix.page
                             // typing.
                             if (ts.TotalMilliseconds <= 1000) {
                                 using (var db = new likedbEntities()) {
+                                    // The receipt barcode is the order number without the shop id
+                                    // (EscCommand.PrintTicket); only orders the history lists show
+                                    // can be chosen.
+                                    string orderId = mShopId + scanCode;
+                                    tbl_OrderInfo scanned = db.tbl_OrderInfo.FirstOrDefault(c => c.orderId == orderId
+                                        && (c.orderStatus == "01" || c.orderStatus == "04") && c.delFlg == "0");
+                                    if (scanned != null) {
+                                        Select(scanned);
+                                    }
                                 }
                             }
                         }
@@ -134,12 +143,18 @@ namespace CaldeLix.page
                     }
                     break;
 
+                // The main window passes Up and Down on both key-down and key-up; one press moves
+                // one row.
                 case 38:
-                    DoUp();
+                    if (nAction == Window_LikeMain.WM_KEYDOWN) {
+                        DoUp();
+                    }
                     break;
 
                 case 40:
-                    DoDown();
+                    if (nAction == Window_LikeMain.WM_KEYDOWN) {
+                        DoDown();
+                    }
                     break;
             }
 

@@ -101,10 +101,11 @@ namespace CaldeLix.ui
                     }
                 }
 
-                IPAddress remoteAddress = IPAddress.Parse(host);
                 socketClient = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 try
                 {
+                    // A saved address that does not parse counts as a failed attempt.
+                    IPAddress remoteAddress = IPAddress.Parse(host);
                     //这里BeginConnect进行异步连接 10秒后超时  
                     IAsyncResult asyncResult = socketClient.BeginConnect(remoteAddress, 4001, null, null);
                     // Waits up to 10 s. The wait result is ignored; IsCompleted and Connected
@@ -219,11 +220,13 @@ namespace CaldeLix.ui
                         j++;
                     }
                 }
+                socketClient.Close();
                 CallUpdateProgress(new string[] { "100", "同步成功！", "", "0" });
             }
             catch
             {
-                // A failed send stops the remaining commands, and no further progress is reported.
+                // A failed send stops the remaining commands and is reported as a failure.
+                CallUpdateProgress(new string[] { "99", "电子秤同步失败", "", "1" });
                 socketClient.Shutdown(SocketShutdown.Both);
                 socketClient.Close();
             }
