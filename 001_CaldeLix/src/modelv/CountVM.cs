@@ -40,9 +40,9 @@ namespace CaldeLix.modelv
         public String start_date { get { return periodStart().ToString(DATE_FORMAT, CultureInfo.InvariantCulture); } }
 
         /// <summary>
-        /// 23:59:59 of the last day of the period (inclusive end, as the server reads endDatetime).
+        /// 00:00 of the day after the period (exclusive end): next day, or 1st of the next month.
         /// </summary>
-        public String end_date { get { return (countType == CountType.Month ? periodStart().AddMonths(1) : periodStart().AddDays(1)).AddSeconds(-1).ToString(DATE_FORMAT, CultureInfo.InvariantCulture); } }
+        public String end_date { get { return (countType == CountType.Month ? periodStart().AddMonths(1) : periodStart().AddDays(1)).ToString(DATE_FORMAT, CultureInfo.InvariantCulture); } }
 
         private DateTime periodStart()
         {
