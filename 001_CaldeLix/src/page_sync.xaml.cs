@@ -758,9 +758,10 @@ namespace CaldeLix
                 caldeLixDao.BulkDelGoodsInfo(shopId);
 
                 tbl_UserInfo userInfo = caldeLixDao.GetUserInfo(phone, shopId);
+                // 本地没有该用户时也重建权限（无角色即无权限），主窗口不会拿到空的或上一个用户的权限
+                App.permissionManager = PERMISSION.Create(shopId, userInfo != null ? userInfo.userRole : null);
                 if (userInfo != null)
                 {
-                    App.permissionManager = PERMISSION.Create(shopId, userInfo.userRole);
                     tbl_PersonInfo personInfo = caldeLixDao.GetPersonInfo(userInfo.personId);
                     Utils.SetTmpVal("USER_ID", userInfo.userId);
                     Utils.SetTmpVal("USER_NM", personInfo.personName);
@@ -868,9 +869,10 @@ namespace CaldeLix
                         caldeLixDao.BulkDelGoodsInfo(shopId);
 
                         tbl_UserInfo userInfo = caldeLixDao.GetUserInfo(phone, shopId);
+                        // 本地没有该用户时也重建权限（无角色即无权限），主窗口不会拿到空的或上一个用户的权限
+                        App.permissionManager = PERMISSION.Create(shopId, userInfo != null ? userInfo.userRole : null);
                         if (userInfo != null)
                         {
-                            App.permissionManager = PERMISSION.Create(shopId, userInfo.userRole);
                             tbl_PersonInfo personInfo = caldeLixDao.GetPersonInfo(userInfo.personId);
                             Utils.SetTmpVal("USER_ID", userInfo.userId);
                             Utils.SetTmpVal("USER_NM", personInfo.personName);
@@ -990,7 +992,7 @@ namespace CaldeLix
                     if (blChoiceB == resX)
                     {
                         // update ok
-                        Process.Start("CaldeLixUpdate");
+                        Process.Start("CaldeLixRepair");
                         Application.Current.Shutdown();
                     }
             }
