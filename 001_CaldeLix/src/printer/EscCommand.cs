@@ -335,8 +335,9 @@ namespace CaldeLix.printer
             {
                 //系统驱动
                 PrintDocument pd = new PrintDocument();
-                // Drawer bytes go to the default printer of a new PrintDocument. With no printer
-                // name, nothing is sent.
+                // Drawer bytes go to the printer picked in the ticket settings, else the default
+                // printer. With no printer name, nothing is sent.
+                SelectTicketPrinter(pd);
                 if (pd != null && pd.PrinterSettings != null && !string.IsNullOrEmpty(pd.PrinterSettings.PrinterName))
                 {
                     RawPrinterHelper.SendBytesToPrinter(pd.PrinterSettings.PrinterName, data);
@@ -389,14 +390,25 @@ namespace CaldeLix.printer
             {
                 //系统驱动
                 PrintDocument pd = new PrintDocument();
+                SelectTicketPrinter(pd);
                 if (pd != null && pd.PrinterSettings != null)
                 {
-                    // Without a default printer name the ticket is silently dropped.
+                    // Without a printer name the ticket is silently dropped.
                     if (string.IsNullOrEmpty(pd.PrinterSettings.PrinterName))
                         return;
                     RawPrinterHelper.SendBytesToPrinter(pd.PrinterSettings.PrinterName, data);
                 }
                 return;
+            }
+        }
+
+        // 系统驱动：设置中选择的小票打印机(KEY_TICKET_PRINTER_NAME)，未选择时为默认打印机
+        private static void SelectTicketPrinter(PrintDocument pd)
+        {
+            string printerName = Utils.GetLocalVal(Utils.SET_KEY_TICKET_PRINTER_NAME);
+            if (!string.IsNullOrEmpty(printerName))
+            {
+                pd.PrinterSettings.PrinterName = printerName;
             }
         }
 

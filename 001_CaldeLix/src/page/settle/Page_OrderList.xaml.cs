@@ -1008,6 +1008,10 @@ namespace CaldeLix.page.settle
 
 
             bool? dr = dialog.ShowDialog();
+            if (dr == true && !string.IsNullOrEmpty(dialog.barcode))
+            {
+                this.doBarcodeOneEventBeanOpt(dialog.barcode);
+            }
             if (dr == false)
             {
                 PoleDisplayer.Display(pay, PoleDisplayType.Total);
