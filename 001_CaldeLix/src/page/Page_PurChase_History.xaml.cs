@@ -540,10 +540,10 @@ namespace CaldeLix.page
         private void listbox_goods_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             var goodsItem = listbox_goods.SelectedItem;
-            GoodsInfo goods = (GoodsInfo)goodsItem;
+            PurchaseOrderInfo goods = (PurchaseOrderInfo)goodsItem;
             if (goods == null) return;
 
-            System.Windows.Forms.MessageBox.Show(goods.goodsName);
+            System.Windows.Forms.MessageBox.Show(goods.firstGoodsName);
         }
 
         private void listbox_goods_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -734,6 +734,13 @@ namespace CaldeLix.page
                             iCode = result.returnCode;
                             purchaseOrderInfo = result.purchaseOrderInfo;                               
                         }
+                        // The outcome is shown as Page_Stock.NetFunc shows it, on the UI thread.
+                        Application.Current.Dispatcher.Invoke(new Action(() =>
+                        {
+                            if (iRet == -1) ParentWindow.ShowConfirmDialog("进货单提交失败，请检查网络", false);
+                            else if (iCode != 0) ParentWindow.ShowConfirmDialog("进货单发送失败，请重新发送", false);
+                            else ParentWindow.ShowMessage("发送成功", 0);
+                        }));
                     });
                 }
 

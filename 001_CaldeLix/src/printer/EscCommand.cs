@@ -335,8 +335,10 @@ namespace CaldeLix.printer
             {
                 //系统驱动
                 PrintDocument pd = new PrintDocument();
-                // Drawer bytes go to the default printer of a new PrintDocument. With no printer
-                // name, nothing is sent.
+                // Drawer bytes go to the printer chosen in the ticket settings, else to the default
+                // printer of a new PrintDocument. With no printer name, nothing is sent.
+                string printerName = Utils.GetLocalVal(Utils.SET_KEY_TICKET_PRINTER_NAME);
+                if (!string.IsNullOrEmpty(printerName)) pd.PrinterSettings.PrinterName = printerName;
                 if (pd != null && pd.PrinterSettings != null && !string.IsNullOrEmpty(pd.PrinterSettings.PrinterName))
                 {
                     RawPrinterHelper.SendBytesToPrinter(pd.PrinterSettings.PrinterName, data);
@@ -389,6 +391,8 @@ namespace CaldeLix.printer
             {
                 //系统驱动
                 PrintDocument pd = new PrintDocument();
+                string printerName = Utils.GetLocalVal(Utils.SET_KEY_TICKET_PRINTER_NAME);
+                if (!string.IsNullOrEmpty(printerName)) pd.PrinterSettings.PrinterName = printerName;
                 if (pd != null && pd.PrinterSettings != null)
                 {
                     // Without a default printer name the ticket is silently dropped.
