@@ -335,9 +335,10 @@ namespace CaldeLix.printer
             {
                 //系统驱动
                 PrintDocument pd = new PrintDocument();
-                // Drawer bytes go to the printer picked in the ticket settings, else the default
-                // printer. With no printer name, nothing is sent.
-                SelectTicketPrinter(pd);
+                // Drawer bytes go to the printer chosen in the ticket settings, else to the default
+                // printer of a new PrintDocument. With no printer name, nothing is sent.
+                string printerName = Utils.GetLocalVal(Utils.SET_KEY_TICKET_PRINTER_NAME);
+                if (!string.IsNullOrEmpty(printerName)) pd.PrinterSettings.PrinterName = printerName;
                 if (pd != null && pd.PrinterSettings != null && !string.IsNullOrEmpty(pd.PrinterSettings.PrinterName))
                 {
                     RawPrinterHelper.SendBytesToPrinter(pd.PrinterSettings.PrinterName, data);
@@ -390,7 +391,8 @@ namespace CaldeLix.printer
             {
                 //系统驱动
                 PrintDocument pd = new PrintDocument();
-                SelectTicketPrinter(pd);
+                string printerName = Utils.GetLocalVal(Utils.SET_KEY_TICKET_PRINTER_NAME);
+                if (!string.IsNullOrEmpty(printerName)) pd.PrinterSettings.PrinterName = printerName;
                 if (pd != null && pd.PrinterSettings != null)
                 {
                     // Without a printer name the ticket is silently dropped.
@@ -399,16 +401,6 @@ namespace CaldeLix.printer
                     RawPrinterHelper.SendBytesToPrinter(pd.PrinterSettings.PrinterName, data);
                 }
                 return;
-            }
-        }
-
-        // 系统驱动：设置中选择的小票打印机(KEY_TICKET_PRINTER_NAME)，未选择时为默认打印机
-        private static void SelectTicketPrinter(PrintDocument pd)
-        {
-            string printerName = Utils.GetLocalVal(Utils.SET_KEY_TICKET_PRINTER_NAME);
-            if (!string.IsNullOrEmpty(printerName))
-            {
-                pd.PrinterSettings.PrinterName = printerName;
             }
         }
 
