@@ -208,6 +208,14 @@ namespace CaldeLix.page
                         
                     }
                 }
+                var classList = caldeLixDao.GetClassInfoList(mShopId);
+                if (classList != null)
+                {
+                    foreach (var c in classList)
+                    {
+                        classNameMap[c.classId] = c;
+                    }
+                }
 
                 settleSubPage = SettleSubPage.ORDER;
 
@@ -1341,7 +1349,7 @@ namespace CaldeLix.page
             }
 
             // The dialog is seeded with the current order total.
-            QuickCashPayWindow qpDlg = new QuickCashPayWindow(vm.model.COUNT_PRICE);
+            QuickCashPayWindow qpDlg = new QuickCashPayWindow(((SettleVM)PAGE_ORDER_LIST.DataContext).model.COUNT_PRICE);
             qpDlg.Owner = ParentWindow;
             if ((Boolean)qpDlg.ShowDialog())
             {
@@ -1907,8 +1915,33 @@ namespace CaldeLix.page
             Button btn = sender as Button;
             DoShowClassPopup(btn);
         }
+        /// <summary>
+        /// A class with divisions opens the division menu (Click_SubClass). 散称商品 opens the PLU list,
+        /// the other classes list their goods directly.
+        /// </summary>
         private void DoShowClassPopup(Button btn)
         {
+            var classInfo = btn.Tag as CaldeLix.bean.db.ClassInfo;
+            if (classMap.ContainsKey(classInfo.classId))
+            {
+                vm.model.SUBMENU.Clear();
+                foreach (var division in classMap[classInfo.classId])
+                {
+                    vm.model.SUBMENU.Add(division);
+                }
+                ClassMenu.PlacementTarget = btn;
+                ClassMenu.IsOpen = true;
+                return;
+            }
+            SetPageName(classInfo.className);
+            if ("999999".Equals(classInfo.classId))
+            {
+                NavigatePlu();
+            }
+            else
+            {
+                NavigateGoodsByClass(classInfo.classId, "", SearchBox.GetText());
+            }
         }
         private void DoShowSettingPopup(Button btn)
         {
@@ -1957,10 +1990,11 @@ namespace CaldeLix.page
         }
         private Boolean IsClassMenuOpen()
         {
-            return false;
+            return ClassMenu.IsOpen;
         }
         private void CloseMenu()
         {
+            ClassMenu.IsOpen = false;
         }
 
         /// <summary>
