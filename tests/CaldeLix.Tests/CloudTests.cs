@@ -182,7 +182,7 @@ namespace CaldeLix.Tests
             Assert.Equal(1, Settlement("2021-04-01 00:00:00", "2021-05-01 00:00:00").returnCode);
         }
 
-        // J3: the first download, requested as page_sync builds it, is stored by caldeLixDao into a fresh
+        // J6: the first download, requested as page_sync builds it, is stored by caldeLixDao into a fresh
         // database: goods, shop data and the signed-in phone's user, and the sync mark. This is page_sync's
         // downloadShop path (DownloadShopInfoRes, tbl beans): the normal path's DownloadShopInfoResEx holds
         // GoodsInfo and OrderDetailInfo, whose WPF fields cannot load here.
@@ -217,6 +217,11 @@ namespace CaldeLix.Tests
             tbl_UserInfo owner = caldeLixDao.GetUserInfo("13800000001", shopId);
             Assert.Equal("01", owner.userRole);
             Assert.Equal("张三", caldeLixDao.GetPersonInfo(owner.personId).personName);
+            // page_sync then gives the signed-in user his role's permissions
+            PERMISSION ownerPermission = PERMISSION.Create(shopId, owner.userRole);
+            Assert.Equal("店主", ownerPermission.getRoleLabel());
+            Assert.True(ownerPermission.HasPermission("059"));
+            Assert.False(PERMISSION.Create(shopId, caldeLixDao.GetUserInfo("13800000002", shopId).userRole).HasPermission("059"));
         }
 
         // J31: the PLU upload reaches the label scale at KEY_WEIGHT_IP_ADDRESS on port 4001, one CRLF line a

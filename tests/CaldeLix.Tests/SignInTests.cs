@@ -1,17 +1,13 @@
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using CaldeLix.bean.response;
 using CaldeLix.dao;
 using CaldeLix.utils;
-using RestSharp;
 using Xunit;
 
 namespace CaldeLix.Tests
 {
     /// <summary>
-    /// Sign-in and first sync (J3, J4, J6) as page_sync runs them, without its WPF page: the
-    /// pages themselves (J1, J2, J5, J7, J8) only run on Windows.
+    /// Sign-in (J3, J4) as page_sync runs it, without its WPF page: the
+    /// pages themselves (J1, J2, J5, J7, J8) only run on Windows; the first sync (J6) is in CloudTests.
     /// </summary>
     [Collection(LikeDbCollection.Name)]
     public class SignInTests
@@ -49,51 +45,6 @@ namespace CaldeLix.Tests
             Assert.True("123456".Equals(caldeLixDao.GetPasswordInfo(Owner)));
             Assert.False("123457".Equals(caldeLixDao.GetPasswordInfo(Owner)));
             Assert.False("123456".Equals(caldeLixDao.GetPasswordInfo(Clerk)));
-        }
-
-        /// <summary>
-        /// J6: the stub's download reply, fetched through LikeRequest and stored by the dao as
-        /// Page_Sync.downloadShop does, fills a fresh database, and the signed-in user gets his
-        /// role's permissions.
-        /// </summary>
-        [LikeDbFact]
-        public void DownloadFillsFreshDatabaseAndGivesTheUserHisRole()
-        {
-            LikeDb.Fresh();
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            string host = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            var server = new CloudServer.Server();
-            server.Start(host + "/");
-            try
-            {
-                LikeRequest req = new LikeRequest("/likeServer/cashier/downloadShopInfo/{shopid}", Method.GET);
-                req.AddParameter("initShopFlg", "1");
-                req.AddParameter("tabletSerialnNumber", "00:11:22:33:44:55");
-                req.AddUrlSegment("shopid", Shop);
-                DownloadShopInfoRes res = new RestClient(host).Execute<DownloadShopInfoRes>(req).Data;
-
-                caldeLixDao.BulkInsert(res.goodsInfoList);
-                caldeLixDao.SaveShopInfo(res, true);
-                caldeLixDao.BulkDelGoodsInfo(Shop);
-            }
-            finally
-            {
-                server.Stop();
-            }
-
-            using (var db = new likedbEntities())
-                Assert.Equal(6, db.tbl_GoodsInfo.Count(c => c.shopId == Shop));
-            Assert.NotEqual("", Utils.GetLocalVal("LAST_DOWNLOAD_SYN_TIME"));
-            tbl_UserInfo owner = caldeLixDao.GetUserInfo(Owner, Shop);
-            Assert.Equal("张三", caldeLixDao.GetPersonInfo(owner.personId).personName);
-            PERMISSION ownerPermission = PERMISSION.Create(Shop, owner.userRole);
-            Assert.Equal("店主", ownerPermission.getRoleLabel());
-            Assert.True(ownerPermission.HasPermission("059"));
-            Assert.False(PERMISSION.Create(Shop, caldeLixDao.GetUserInfo(Clerk, Shop).userRole).HasPermission("059"));
-            // a phone with no local user gets no permission (page_sync builds it with no role)
-            Assert.False(PERMISSION.Create(Shop, null).HasPermission("003"));
         }
     }
 }
