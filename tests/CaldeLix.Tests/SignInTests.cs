@@ -42,9 +42,9 @@ namespace CaldeLix.Tests
             LikeDb.Fresh();
             caldeLixDao.UpdatePasswordInfo(Owner, "123456", new string[1]);
 
-            Assert.True("123456".Equals(caldeLixDao.GetPasswordInfo(Owner)));
-            Assert.False("123457".Equals(caldeLixDao.GetPasswordInfo(Owner)));
-            Assert.False("123456".Equals(caldeLixDao.GetPasswordInfo(Clerk)));
+            Assert.Equal("123456", caldeLixDao.GetPasswordInfo(Owner));
+            Assert.NotEqual("123457", caldeLixDao.GetPasswordInfo(Owner));
+            Assert.NotEqual("123456", caldeLixDao.GetPasswordInfo(Clerk));
         }
     }
 }
