@@ -30,15 +30,6 @@ namespace CloudServer
         private readonly Dictionary<string, (string code, DateTime until)> codes = new Dictionary<string, (string, DateTime)>();
         private readonly Dictionary<string, string> trades = new Dictionary<string, string>();
 
-        /// <summary>The sign-in code last sent to phone and not yet used, or null.</summary>
-        public string VerificationCode(string phone)
-        {
-            lock (gate)
-            {
-                return codes.TryGetValue(phone, out var e) ? e.code : null;
-            }
-        }
-
         /// <summary>Every array of the seed becomes a table; each record is stamped with its change time (_syn, epoch s).</summary>
         private void Load(JsonObject seed)
         {

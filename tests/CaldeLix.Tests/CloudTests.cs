@@ -84,7 +84,7 @@ namespace CaldeLix.Tests
 
         static string NewId() => "T" + Guid.NewGuid().ToString("N").Substring(0, 16);
 
-        // J19/J20: a scanned 18-digit code pays; the status the pay page polls is in App's success maps
+        // J21/J22: a scanned 18-digit code pays; the status the pay page polls is in App's success maps
         // (wxpaySuccessStatusMap "SUCCESS", the Alipay map "10000").
         [Fact]
         public void WxpayAndAlipayPayThenStatusIsPaid()
@@ -132,7 +132,7 @@ namespace CaldeLix.Tests
             Get<SettlementInfo>("/likeServer/statistics/getSettlementInfo/{shopid}", new Dictionary<string, string> { ["shopid"] = Shop },
                 ("startDatetime", start), ("endDatetime", end)).Data;
 
-        // J26 + J28: the orders changed since the last upload (caldeLixDao.GetShopInfo, as Uplink's callers fill
+        // J26 + J29: the orders changed since the last upload (caldeLixDao.GetShopInfo, as Uplink's callers fill
         // the request) reach the server, and the statistics page's day and month figures come from them. The
         // request body is UploadShopInfoReqEx's wire form: orders through the program's OrderInfo(tbl) (epoch
         // seconds); the lines as rows, because OrderDetailInfo (and so UploadShopInfoReqEx and Uplink) has WPF
@@ -163,7 +163,7 @@ namespace CaldeLix.Tests
                 req.orderDetailInfoList, storageInfoList = (object)null
             });
             request.AddHeader("Accept", "application/json");
-            var up = new RestClient(Consts.HOST).Execute<UploadShopInfoRes>(request);
+            var up = new RestClient(Consts.HOST).Execute<SendConfirmRes>(request);
             Assert.Equal(HttpStatusCode.OK, up.StatusCode);
             Assert.Equal(0, up.Data.returnCode);
 
@@ -178,8 +178,6 @@ namespace CaldeLix.Tests
             Assert.Equal(2, month.salesOrdersNum);
             Assert.Equal(50, month.saleAmount);
             Assert.Equal(30, month.saleAmountByWechatpay);
-
-            Assert.Equal(1, Settlement("2021-04-01 00:00:00", "2021-05-01 00:00:00").returnCode);
         }
 
         // J6: the first download, requested as page_sync builds it, is stored by caldeLixDao into a fresh

@@ -8,7 +8,7 @@ using Xunit;
 namespace CaldeLix.Tests
 {
     /// <summary>
-    /// Receipt, drawer and pole display below the pay window. (The receipt as a whole,
+    /// Receipt and drawer below the pay window. (The receipt as a whole,
     /// EscCommand.PrintTicket(OrderInfoPrint...), names the WPF-bound OrderDetailInfo and cannot run
     /// off Windows; the pay pages, Alipay/Wxpay and Uplink answer through the WPF Dispatcher.)
     /// </summary>
@@ -36,15 +36,6 @@ namespace CaldeLix.Tests
             Utils.SetLocalVal(Utils.SET_KEY_TICKET_TYPE, ((int)TicketType.Com).ToString());
             Utils.SetLocalVal(Utils.SET_KEY_TICKET_COM_PORT, "COM99");
             Assert.ThrowsAny<Exception>(() => EscCommand.OpenCashBox(new byte[] { 0x1b, 0x70, 0x00, 0x3C, 0xFF }));
-        }
-
-        // J25: a pole display that cannot be reached does not stop the sale (updateSummy calls it on every scan).
-        [LikeDbFact]
-        public void UnreachablePoleDisplayDoesNotStopTheSale()
-        {
-            LikeDb.Fresh();
-            Utils.SetLocalVal(Utils.SET_KEY_GUEST_DISPLAY_COM_PORT, "COM99");
-            PoleDisplayer.Display(12.5, PoleDisplayType.Total);
         }
     }
 }

@@ -52,19 +52,12 @@ namespace CaldeLix.Tests
             Assert.Equal(new[] { false, true, true }, new[] { manager.HasPermission("003"), manager.HasPermission("015"), manager.HasPermission("059") });
             Assert.Equal(new[] { true, false, false }, new[] { clerk.HasPermission("003"), clerk.HasPermission("015"), clerk.HasPermission("059") });
             Assert.Equal("店长", manager.getRoleLabel());
-        }
 
-        [LikeDbFact]
-        public void UnknownRoleOrCodeHasNoPermission()
-        {
-            Seed();
+            // an unknown role has no permission and shows its id; an unknown code is refused
             var unknown = PERMISSION.Create(Shop, "09");
-
-            Assert.False(unknown.HasPermission("003"));
-            Assert.False(unknown.HasPermission("015"));
-            Assert.False(unknown.HasPermission("059"));
+            Assert.Equal(new[] { false, false, false }, new[] { unknown.HasPermission("003"), unknown.HasPermission("015"), unknown.HasPermission("059") });
             Assert.Equal("09", unknown.getRoleLabel());
-            Assert.False(PERMISSION.Create(Shop, PERMISSION.ROLE_OWNER).HasPermission("999"));
+            Assert.False(owner.HasPermission("999"));
         }
     }
 }

@@ -43,7 +43,6 @@ namespace CaldeLix.Tests
             caldeLixDao.UpdatePasswordInfo(Owner, "123456", new string[1]);
 
             Assert.Equal("123456", caldeLixDao.GetPasswordInfo(Owner));
-            Assert.NotEqual("123457", caldeLixDao.GetPasswordInfo(Owner));
             Assert.NotEqual("123456", caldeLixDao.GetPasswordInfo(Clerk));
         }
     }

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using CaldeLix;
 using CaldeLix.bean.request;
 using CaldeLix.dao;
@@ -46,22 +45,11 @@ namespace CaldeLix.Tests
                 db.tbl_OrderInfo.Add(NewOrder(unchanged, "0"));
                 db.SaveChanges();
             }
-            try
-            {
-                UploadShopInfoReq req = new UploadShopInfoReq();
-                caldeLixDao.GetShopInfo(req, "S1");
+            UploadShopInfoReq req = new UploadShopInfoReq();
+            caldeLixDao.GetShopInfo(req, "S1");
 
-                Assert.Contains(req.orderInfoList, o => o.orderId == changed);
-                Assert.DoesNotContain(req.orderInfoList, o => o.orderId == unchanged);
-            }
-            finally
-            {
-                using (likedbEntities db = new likedbEntities())
-                {
-                    db.tbl_OrderInfo.RemoveRange(db.tbl_OrderInfo.Where(o => o.orderId == changed || o.orderId == unchanged));
-                    db.SaveChanges();
-                }
-            }
+            Assert.Contains(req.orderInfoList, o => o.orderId == changed);
+            Assert.DoesNotContain(req.orderInfoList, o => o.orderId == unchanged);
         }
 
         private static tbl_OrderInfo NewOrder(string orderId, string isModified)

@@ -1,14 +1,10 @@
-using CaldeLix.model;
-
 namespace CaldeLix.modelv
 {
     /// <summary>
-    /// Same shape as SettlePluVM: Page_GoodsByClass also casts its DataContext to SettleVM.
+    /// Same as SettlePluVM (a SettleVM with the SettlePluM list and paging): Page_GoodsByClass also
+    /// casts its DataContext to SettleVM.
     /// </summary>
-    class SettleGoodClassVM : SettleVM
+    class SettleGoodClassVM : SettlePluVM
     {
-        public new SettlePluM model { get; set; }
-
-        public SettleGoodClassVM() { this.model = new SettlePluM(); }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.IO.Ports;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows;
@@ -21,7 +20,7 @@ namespace CaldeLix.ui
     {
         public SettingPluWeightVM vm;
 
-        private SerialPort mScale;
+        private SerialPortProcessor mScale;
         private readonly StringBuilder mFrame = new StringBuilder();
         private double mLastScaleWeight = -1;
 
@@ -43,8 +42,7 @@ namespace CaldeLix.ui
             {
                 try
                 {
-                    mScale = new SerialPort(port, 9600);
-                    mScale.DataReceived += Scale_DataReceived;
+                    mScale = new SerialPortProcessor(port, 9600, Scale_DataReceived);
                     mScale.Open();
                     msg.Text = "请将商品放到电子秤上，重量稳定后确定。";
                 }
@@ -65,7 +63,6 @@ namespace CaldeLix.ui
         {
             if (mScale != null)
             {
-                mScale.DataReceived -= Scale_DataReceived;
                 mScale.Close();
             }
         }
@@ -74,9 +71,9 @@ namespace CaldeLix.ui
         /// The scale sends text frames ending in LF (e.g. "ST,GS,+ 0.535kg"); the first number of
         /// each frame is the weight in kg.
         /// </summary>
-        private void Scale_DataReceived(object sender, SerialDataReceivedEventArgs e)
+        private void Scale_DataReceived(byte[] bytes)
         {
-            string data = mScale.ReadExisting();
+            string data = Encoding.ASCII.GetString(bytes);
             foreach (char c in data)
             {
                 if (c != '\n')

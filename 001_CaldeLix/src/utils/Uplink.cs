@@ -16,7 +16,8 @@ namespace CaldeLix.utils
         /// <summary>
         /// POSTs new UploadShopInfoReqEx(req) as JSON to /likeServer/uploadShopInfo/{shopId}.
         /// upLinkFunc gets {HTTP_OK, message} when the server answers 200 with returnCode 0,
-        /// otherwise {HTTP_ERROR, message}, on the UI thread.
+        /// otherwise {HTTP_ERROR, message}, on the UI thread. The reply {returnCode, message} has the
+        /// shape of SendConfirmRes.
         /// </summary>
         public void doUpLink(UploadShopInfoReq req, Delegate upLinkFunc)
         {
@@ -27,9 +28,9 @@ namespace CaldeLix.utils
             request.AddHeader("Content-Type", "application/json; charset=utf-8");
             request.AddHeader("Accept", "application/json");
 
-            client.ExecuteAsync<UploadShopInfoRes>(request, response =>
+            client.ExecuteAsync<SendConfirmRes>(request, response =>
             {
-                UploadShopInfoRes uploadShopInfoRes = null;
+                SendConfirmRes uploadShopInfoRes = null;
                 if (null != response && response.StatusCode == HttpStatusCode.OK)
                 {
                     uploadShopInfoRes = response.Data;
