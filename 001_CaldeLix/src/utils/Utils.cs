@@ -9,6 +9,7 @@ using CaldeLix.bean;
 using System.Configuration;
 using CaldeLix.dao;
 using System.Printing;
+using CaldeLix.ui;
 using System.Runtime.InteropServices;
 using System.Management;
 using System.Net.NetworkInformation;
