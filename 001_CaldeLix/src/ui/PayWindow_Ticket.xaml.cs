@@ -92,6 +92,11 @@ namespace CaldeLix.ui
         {
             RadioButton rb = sender as RadioButton;
             String tag = rb.Tag as string;
+            // 支付完成后订单已清空，不再切换支付方式
+            if (isPayFinish)
+            {
+                return;
+            }
 
             switch (tag)
             {
