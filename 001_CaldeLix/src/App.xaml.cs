@@ -56,6 +56,9 @@ namespace CaldeLix
             // The receipt printer's GB2312 text needs the code-page encodings, which .NET leaves unregistered.
             System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
             this.DispatcherUnhandledException += App_DispatcherUnhandledException;
+            // As under .NET 4.0: a text box bound to a number keeps what is typed ("2." stays "2."
+            // until the next digit) instead of being rewritten from the converted value.
+            System.Windows.FrameworkCompatibilityPreferences.KeepTextBoxDisplaySynchronizedWithTextProperty = false;
         }
         void App_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
         {

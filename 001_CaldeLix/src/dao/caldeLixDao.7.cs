@@ -155,6 +155,8 @@ namespace CaldeLix.dao
                 {
                     string clerkId = c.clerkId;
                     CaldeLix.bean.db.OrderInfo order = new CaldeLix.bean.db.OrderInfo(c);
+                    // Page_OrderList.Select reads the pick-up's order time from orderDateTime.
+                    order.orderDateTime = c.orderTime;
                     order.clerkNm = (from u in likedbEntities.tbl_UserInfo
                                      join p in likedbEntities.tbl_PersonInfo on u.personId equals p.personId
                                      where u.userId == clerkId && u.delFlg == "0" && p.delFlg == "0"

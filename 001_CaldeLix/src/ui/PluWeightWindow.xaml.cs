@@ -111,7 +111,7 @@ namespace CaldeLix.ui
                 return;
             }
             vm.model.weight = weight;
-            vm.model.totalPrice = Math.Round(weight * vm.model.goodsInfo.goodsSellPrice, 2, MidpointRounding.AwayFromZero);
+            vm.model.totalPrice = weight * vm.model.goodsInfo.goodsSellPrice;
             vm.model.enable_ok = weight > 0 && (!fromScale || weight == mLastScaleWeight);
             if (fromScale)
             {
