@@ -130,7 +130,9 @@ namespace CaldeLix.page
                 case 54:
                 case 55:
                 case 56:
-                case 57: {
+                case 57:
+                // Letters: the receipt barcode holds the clerk id (U00001).
+                case >= 65 and <= 90: {
                         DateTime now = DateTime.Now;
                         TimeSpan ts = now.Subtract(lastDateTime);
 

@@ -56,12 +56,15 @@ namespace CaldeLix.ui
 
                     break;
                 case Key.Escape:
-
+                    // Handled, so the key that closes the dialog does not go on to the main window
+                    // behind it (Esc there asks to quit, Enter would reach its focused element).
+                    e.Handled = true;
                     DialogResult = false;
 
                     break;
 
                 case Key.Enter:
+                    e.Handled = true;
                     DoEnter();
 
                     break;
