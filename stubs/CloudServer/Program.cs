@@ -1,7 +1,8 @@
 // Stand-in for the shop's cloud server (Consts.HOST, /likeServer/...) and for the download hosts the cashier and the
 // repair tool name (update.json, repair.json and its zip, label templates). Start: CloudServer [prefix ...]
-// (default http://127.0.0.1:8080/); a prefix such as http://+:80/ also answers update.example and labels.example
-// when the hosts file points those names at this machine.
+// (default http://127.0.0.1:8080/); the prefixes http://update.example:80/ http://labels.example:80/ (or http://+:80/)
+// also answer those names when the hosts file points them at this machine. HttpListener matches the Host header,
+// so http://127.0.0.1:80/ does not answer them.
 using System;
 using System.Threading;
 

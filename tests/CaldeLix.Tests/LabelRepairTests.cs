@@ -1,5 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Resources;
+using System.Text.RegularExpressions;
 using CaldeLix.utils;
 using Xunit;
 
@@ -31,6 +35,23 @@ namespace CaldeLix.Tests
             Assert.NotEmpty(label.goodsSellPrice.context);
             Assert.NotNull(label.goodsUnit);
             Assert.Equal(BarCode.BARCODE_EAN_13, BarCode.CheckBarcode(label.goodsBarcode.context));
+        }
+
+        // J41: the repair tool's StartupUri names a window compiled into it (else it dies at start).
+        [Fact]
+        public void RepairToolStartupWindowIsCompiled()
+        {
+            var root = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!Directory.Exists(Path.Combine(root.FullName, "002_CaldeLixRepair")))
+                root = root.Parent;
+            string app = File.ReadAllText(Path.Combine(root.FullName, "002_CaldeLixRepair", "src", "App.xaml"));
+            string start = Regex.Match(app, "StartupUri=\"([^\"]+)\"").Groups[1].Value;
+
+            var asm = Assembly.LoadFrom(Path.Combine(AppContext.BaseDirectory, "CaldeLixRepair.dll"));
+            using var reader = new ResourceReader(asm.GetManifestResourceStream("CaldeLixRepair.g.resources"));
+            var keys = reader.Cast<System.Collections.DictionaryEntry>().Select(e => (string)e.Key).ToList();
+
+            Assert.Contains(Path.ChangeExtension(start, ".baml").ToLowerInvariant(), keys);
         }
 
         // J39: the label barcode's symbology: EAN-8/13 only with a right check digit, else CODE_128.

@@ -287,6 +287,16 @@ namespace CaldeLix.page
                     }
 
                     break;
+                case 112:
+                    // F1 打印
+                    DoPrint();
+
+                    break;
+                case 113:
+                    // F2 货架标签
+                    DoShelfLabelSetting();
+
+                    break;
                 case 114:
                     // F3
                     DoSearch();
