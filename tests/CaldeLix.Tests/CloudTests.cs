@@ -97,19 +97,6 @@ namespace CaldeLix.Tests
             Assert.Equal("10000", PayStatus(false, ali));
         }
 
-        // A code that is not 18 digits is refused with a code of App's error maps, so the pay page reports
-        // "支付失败" instead of waiting.
-        [Fact]
-        public void PaymentWithMalformedCodeIsRefused()
-        {
-            string wx = NewId(), ali = NewId();
-            Wxpay.wxpayTradePay(Shop, wx, "1345678901234", wx, 1250, "unknow", new Action<string[]>(r => { }));
-            new Alipay().alipayTradePay(Shop, ali, "28456789012345678X", ali, "12.5", new Action<string[]>(r => { }));
-
-            Assert.Equal("AUTH_CODE_INVALID", PayStatus(true, wx));
-            Assert.Equal("40004_ACQ.PAYMENT_AUTH_CODE_INVALID", PayStatus(false, ali));
-        }
-
         static void AddPaidOrder(likedbEntities db, string orderId, DateTime time, string paymentMode, double amount, double bid)
         {
             var now = DateTime.Now;

@@ -4,8 +4,7 @@ using System.Runtime.InteropServices;
 namespace CaldeLix.utils
 {
     /// <summary>
-    /// 低级键盘钩子（WH_KEYBOARD_LL）及虚拟键码（Win32 VK）。
-    /// 钩子回调把 (vkCode, WM_KEYDOWN/WM_KEYUP...) 交给 KeyHookProc。
+    /// 虚拟键码（Win32 VK）及释放键盘钩子的 UnHook。
     /// </summary>
     public class KeyboardHook
     {
@@ -55,35 +54,10 @@ namespace CaldeLix.utils
         public const int VK_F11 = 0x7A;
         public const int VK_F12 = 0x7B;
 
-        private const int WH_KEYBOARD_LL = 13;
-
-        public delegate int KeyHookProc(int nCode, int nAction);
-        private delegate IntPtr LowLevelKeyboardProc(int nCode, IntPtr wParam, IntPtr lParam);
-
         private IntPtr hHook = IntPtr.Zero;
-        // 回调委托须保持引用，避免被回收
-        private LowLevelKeyboardProc hookProc;
-        private KeyHookProc keyHookProc;
-
-        [DllImport("user32.dll", SetLastError = true)]
-        private static extern IntPtr SetWindowsHookEx(int idHook, LowLevelKeyboardProc lpfn, IntPtr hMod, uint dwThreadId);
 
         [DllImport("user32.dll", SetLastError = true)]
         private static extern bool UnhookWindowsHookEx(IntPtr hhk);
-
-        [DllImport("user32.dll")]
-        private static extern IntPtr CallNextHookEx(IntPtr hhk, int nCode, IntPtr wParam, IntPtr lParam);
-
-        [DllImport("kernel32.dll", CharSet = CharSet.Unicode)]
-        private static extern IntPtr GetModuleHandle(string lpModuleName);
-
-        public void SetHook(KeyHookProc proc)
-        {
-            UnHook();
-            keyHookProc = proc;
-            hookProc = HookCallback;
-            hHook = SetWindowsHookEx(WH_KEYBOARD_LL, hookProc, GetModuleHandle(null), 0);
-        }
 
         public void UnHook()
         {
@@ -92,16 +66,6 @@ namespace CaldeLix.utils
                 UnhookWindowsHookEx(hHook);
                 hHook = IntPtr.Zero;
             }
-        }
-
-        private IntPtr HookCallback(int nCode, IntPtr wParam, IntPtr lParam)
-        {
-            // KBDLLHOOKSTRUCT 的第一个字段是 vkCode
-            if (nCode >= 0 && keyHookProc != null)
-            {
-                keyHookProc(Marshal.ReadInt32(lParam), wParam.ToInt32());
-            }
-            return CallNextHookEx(hHook, nCode, wParam, lParam);
         }
     }
 }
