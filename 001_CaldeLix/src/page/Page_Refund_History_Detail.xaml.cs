@@ -118,8 +118,8 @@ namespace CaldeLix.page
                     model2.saleAmount = model2.discountedTotalPrice;
                 }
 
-                // This changes the loaded order itself, and that same object is later passed to
-                // the parent on selection.
+                // Only the listed row shows the amount paid; selection hands the parent the stored
+                // order.
                 model2.saleAmount -= model2.preferentialPrice;
                 ((RefundHistoryDetailVM)this.DataContext).model.HISTORY_ORDER_DETAIL_INFO.Add(model2);
                 isDataLoaded = true;
@@ -185,7 +185,11 @@ namespace CaldeLix.page
                 {
                     // ParentWindow must be set before an order is chosen; otherwise the exception
                     // is caught and the choice does nothing.
-                    ParentWindow.Select((tbl_OrderInfo)listBox1.SelectedItem);
+                    string orderId = ((tbl_OrderInfo)listBox1.SelectedItem).orderId;
+                    using (var db = new likedbEntities())
+                    {
+                        ParentWindow.Select(db.tbl_OrderInfo.First(c => c.orderId == orderId));
+                    }
                 }
                 catch (Exception)
                 {

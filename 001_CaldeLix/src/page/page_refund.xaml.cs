@@ -522,6 +522,9 @@ namespace CaldeLix.page
         /// </summary>
         public void UpLinkFunc(String[] obj)
         {
+            if (Consts.HTTP_OK == obj[0]) {
+                Utils.SetLocalVal("LAST_UPLOAD_SYN_TIME", Utils.ConvertDateTimeToInt(DateTime.Now).ToString());
+            }
         }
         #endregion 退款实时上传
 
@@ -565,13 +568,15 @@ namespace CaldeLix.page
                 item.backQuantity = item.goodsQuantity;
                 tmpTotalCountBack += 0;
                 tmpTotalCount += item.goodsQuantity;
-                tmpTotalPriceBack += item.goodsQuantity * item.goodsSellPrice;
                 tmpTotalPrice += 0;
             }
+            // All that was paid goes back: the shown total, net of line discounts and the
+            // preferential amount.
+            tmpTotalPriceBack = ((SettleVM)DataContext).model.TOTAL_PRICE;
 
             updateSummy(tmpTotalCount, tmpTotalPriceBack, tmpTotalCountBack, tmpTotalPrice);
             Task task = new Task(() => {
-                RefundALLTask();
+                RefundALLTask(tmpTotalPriceBack);
             });
             task.Start();
         }
@@ -579,10 +584,10 @@ namespace CaldeLix.page
         //
         // 摘要:
         //     全部退款. 处理
-        private void RefundALLTask()
+        private void RefundALLTask(double totalBackPrice)
         {
             // 订单表
-            caldeLixDao.RefundOrderInfo(curOrderInfo.orderId, curOrderInfo.saleAmount);
+            caldeLixDao.RefundOrderInfo(curOrderInfo.orderId, totalBackPrice);
             // 订单明细
             foreach (var item in ORDER_DETAIL_INFO) {
                 // Each detail row is written with its full quantity as the refunded total.
