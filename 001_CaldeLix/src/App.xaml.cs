@@ -62,9 +62,9 @@ namespace CaldeLix
         }
         void App_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
         {
-            // Every exception raised on the UI thread is marked handled, so the process keeps
-            // running and the exception is dropped without any message. Exceptions on other
-            // threads are not covered.
+            // Every exception raised on the UI thread is shown to the user and marked handled, so
+            // the process keeps running. Exceptions on other threads are not covered.
+            MessageBox.Show(e.Exception.Message, "立刻收银", MessageBoxButton.OK, MessageBoxImage.Error);
             e.Handled = true;
         }
 
