@@ -158,7 +158,7 @@ namespace CaldeLix
             {
                 GoodsInfo g = (GoodsInfo)obj[2];
                 caldeLixDao.InsertGoodsInfo(g);
-                DialogResult = true;
+                if (IsVisible) DialogResult = true;
             }
             else if (obj[2] != null)
             {
@@ -550,6 +550,9 @@ namespace CaldeLix
 
         private bool CanAdd()
         {
+            // OK stays disabled while an upload is pending, so a second Enter sends nothing.
+            if (!btnOK.IsEnabled)
+                return false;
             // Enter within SCAN_INTERVAL_MSC of the last digit is refused, so the Enter at the end
             // of a scan burst does not submit the form.
             if (DateTime.Now.Subtract(lastDateTime).TotalMilliseconds <= Consts.SCAN_INTERVAL_MSC)
