@@ -474,8 +474,8 @@ namespace CaldeLix
 
                 ((LikeMainVM)this.DataContext).model.TAB_SETTLE = false;
                 ((LikeMainVM)this.DataContext).model.TAB_REFUND = false;
-                ((LikeMainVM)this.DataContext).model.TAB_COUNT = true;
-                ((LikeMainVM)this.DataContext).model.TAB_MANAGE_GOODS = false;
+                ((LikeMainVM)this.DataContext).model.TAB_COUNT = App.permissionManager.HasPermission("059");
+                ((LikeMainVM)this.DataContext).model.TAB_MANAGE_GOODS = !App.permissionManager.HasPermission("059");
                 ((LikeMainVM)this.DataContext).model.TAB_JINHUO = false;
                 ((LikeMainVM)this.DataContext).model.TAB_SETTING = false;
 
@@ -562,8 +562,8 @@ namespace CaldeLix
             {
 
                 ((LikeMainVM)this.DataContext).model.TAB_SETTLE = false;
-                ((LikeMainVM)this.DataContext).model.TAB_REFUND = false;
-                ((LikeMainVM)this.DataContext).model.TAB_COUNT = true;
+                ((LikeMainVM)this.DataContext).model.TAB_REFUND = !App.permissionManager.HasPermission("059");
+                ((LikeMainVM)this.DataContext).model.TAB_COUNT = App.permissionManager.HasPermission("059");
                 ((LikeMainVM)this.DataContext).model.TAB_MANAGE_GOODS = false;
                 ((LikeMainVM)this.DataContext).model.TAB_JINHUO = false;
                 ((LikeMainVM)this.DataContext).model.TAB_SETTING = false;
