@@ -79,7 +79,10 @@ namespace CaldeLix
             {
                 ((MainViewModel) ((Window_Login) base.Owner).DataContext).ShowError(obj[1]);
                 // On failure the countdown stops at once so the user can ask again.
-                this.timer.Dispose();
+                if (this.timer != null)
+                {
+                    this.timer.Dispose();
+                }
                 this.btnConfirm.IsEnabled = true;
                 this.btnConfirm.Content = "发送验证码";
             }
