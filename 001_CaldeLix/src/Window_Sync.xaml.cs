@@ -62,6 +62,15 @@ namespace CaldeLix
                 // the dispatcher.
                 System.Windows.Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Window_Sync.DeleSycFunc(SyncFunc), new String[] { "80", "数据下载完毕，正准备更新。" });
                 bean.response.DownloadShopInfoRes res = response.Data;
+                if ((response.StatusCode != System.Net.HttpStatusCode.OK) || (res == null))
+                {
+                    System.Windows.Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
+                    {
+                        UpdateProgress(new string[] { "0", "同步失败。" });
+                        DialogResult = false;
+                    }));
+                    return;
+                }
                 // Same test as before the request, so the save mode matches the flag that was
                 // sent.
                 if (String.IsNullOrEmpty(lastDownloadSynTime))
