@@ -121,6 +121,7 @@ namespace CaldeLix.bean.db
             {
                 _goodsQuantity = value;
                 OnPropertyChanged("goodsQuantity");
+                OnPropertyChanged("goodsQuantityDis");
             }
         }
 
