@@ -72,6 +72,9 @@ namespace CaldeLix.bean.db
             goodsBid = tbl.goodsBid;
             goodsSellPrice = tbl.goodsSellPrice;
             goodsQuantity = tbl.goodsQuantity;
+            // Set after goodsSellPrice, because the discount display needs the sell price to
+            // compare against.
+            discountPrice = tbl.discountPrice;
             // A null backQuantity in the row counts as nothing returned.
             backQuantity = tbl.backQuantity == null ? 0 : tbl.backQuantity.Value;
             returnRefundFlg = tbl.returnRefundFlg;
@@ -79,9 +82,6 @@ namespace CaldeLix.bean.db
             insertDatetime = Utils.GetServerSaveTime().ToString();
             updateDatetime = insertDatetime;
             delFlg = tbl.delFlg;
-            // Set after goodsSellPrice, because the discount display needs the sell price to
-            // compare against.
-            discountPrice = tbl.discountPrice;
             isModified = tbl.isModified;
         }
 
@@ -96,12 +96,12 @@ namespace CaldeLix.bean.db
             goodsBid = tbl.goodsBid;
             goodsSellPrice = tbl.goodsSellPrice;
             goodsQuantity = tbl.goodsQuantity;
+            discountPrice = tbl.discountPrice;
             backQuantity = tbl.backQuantity;
             returnRefundFlg = tbl.returnRefundFlg;
             insertDatetime = tbl.insertDatetime;
             updateDatetime = tbl.updateDatetime;
             delFlg = tbl.delFlg;
-            discountPrice = tbl.discountPrice;
             // Set after goodsQuantity so totalVipPrice uses the copied quantity.
             goodsVipSellPrice = tbl.goodsVipSellPrice;
             isModified = tbl.isModified;
@@ -221,12 +221,12 @@ namespace CaldeLix.bean.db
                 if (discountPrice > 0)
                 {
                     goodsPriceRemain = goodsQuantityRemain * discountPrice;
-                    backPrice = goodsQuantity * discountPrice;
+                    backPrice = backQuantity * discountPrice;
                 }
                 else
                 {
                     goodsPriceRemain = goodsQuantityRemain * goodsSellPrice;
-                    backPrice = goodsQuantity * goodsSellPrice;
+                    backPrice = backQuantity * goodsSellPrice;
                 }
 
                 backVisibility = _backQuantity > 0 ? Visibility.Visible : Visibility.Collapsed;
