@@ -155,7 +155,8 @@ namespace CaldeLix.dao
                         break;
                     // 3:在庫あり商品検索
                     case (int)AppConsts.SearchType.ST_isWarning:
-                        data = db.tbl_GoodsInfo.Where(c => c.goodsWarningQuantity > 0);
+                        data = db.tbl_GoodsInfo.Where(c => c.shopId.Equals(shopId))
+                                               .Where(c => c.goodsWarningQuantity > 0);
                         // Ascending stock minus warning level puts the items furthest below their
                         // warning first. Quantity 2 with warning 5 gives -3 and sorts before
                         // quantity 10 with warning 5, which gives 5.
