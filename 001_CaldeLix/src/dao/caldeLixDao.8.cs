@@ -182,10 +182,9 @@ namespace CaldeLix.dao
                 Console.WriteLine("加载订单详情数据完毕");
                 // This one save writes everything pending since the order-status save: divisions,
                 // payment modes, staff, users, roles, orders and order lines. Goods and both sync
-                // times are written only when it reports at least one changed row. If none of
-                // those lists changes anything, the method returns 0 without touching goods.
+                // times are written after it, even when it reports no changed row.
                 result = db.SaveChanges();
-                if (result > 0)
+                if (result >= 0)
                 {
                     Console.WriteLine("商品信息以外数据入库完毕");
                     int tmp = 0;
@@ -212,6 +211,7 @@ namespace CaldeLix.dao
                         if (tmp >= 1000 || total == shopInfo.goodsInfoList.Count())
                         {
                             int result2 = db.SaveChanges();
+                            result += result2;
                             Console.WriteLine("本次商品信息=[" + result2 + "]条入库完毕");
                             Console.WriteLine("总共商品信息=[" + total + "]条入库完毕");
                             tmp = 0;
@@ -231,7 +231,7 @@ namespace CaldeLix.dao
                     Console.WriteLine("所有数据入库完毕");
                 }
             }
-            // This is the row count from the save before the goods, not from the goods batches.
+            // This is the row count from the save before the goods plus the goods batches.
             // Exceptions propagate, so a failed save returns no value at all.
             return result;
         }
