@@ -16,7 +16,7 @@ namespace CaldeLix.dao
         /// <returns></returns>
         public static int DelGoodsInfo(GoodsInfo goodsInfo)
         {
-            // Stays -1 on every path, whether or not a row was removed.
+            // Stays -1 when no row was removed.
             var result = -1;
             using (var db = new likedbEntities())
             {
@@ -31,7 +31,7 @@ namespace CaldeLix.dao
                     //删除
                     var info = item.First();
                     db.tbl_GoodsInfo.Remove(info);
-                    db.SaveChanges();
+                    result = db.SaveChanges();
                 }
             }
 
