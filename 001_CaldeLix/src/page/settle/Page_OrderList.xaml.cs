@@ -2285,6 +2285,7 @@ namespace CaldeLix.page.settle
                         return caldeLixDao.DestoryOrderInfo(curOrderId);
                     }, (ret) =>
                     {
+                        ClearOrderInfo();
                         DoPickUp();
                     });
                     likeTask.Run();
@@ -2356,6 +2357,11 @@ namespace CaldeLix.page.settle
                     }
                 }, (ret) =>
                 {
+                    if (ret == -1)
+                    {
+                        _parentWin.ShowMessage("挂单失败，请重试。", 1);
+                        return;
+                    }
                     ClearOrderInfo();
                     _parentWin.ShowMessage("挂单成功，请及时取单。", 0);
                     container.vm.model.CORNER_NUM = caldeLixDao.GetHangUpOrderCounts()+"";
