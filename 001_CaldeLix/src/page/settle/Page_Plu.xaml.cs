@@ -853,7 +853,7 @@ namespace CaldeLix.page.settle
             switch (e.Key)
             {
                 case Key.Return:
-                    System.Windows.Forms.MessageBox.Show("Enter");
+                    DoEnter();
                     break;
             }
         }
