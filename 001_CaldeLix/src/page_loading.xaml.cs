@@ -58,9 +58,11 @@ namespace CaldeLix {
             Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new DeleLoadingFunc(LoadingFunc), 30, "正在载入程序...");
             System.Threading.Thread.Sleep(50);
 
-            // Not guarded: an exception here ends the task before step 100, so pageFinishProc is
-            // never called.
-            caldeLixDao.CountGoodsInfo();
+            // Failures here are ignored so loading still reaches 100.
+            try {
+                caldeLixDao.CountGoodsInfo();
+            } catch (Exception ex) {
+            }
 
             Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new DeleLoadingFunc(LoadingFunc), 40, "正在载入程序...");
             System.Threading.Thread.Sleep(50);
