@@ -99,7 +99,23 @@ namespace CaldeLix
 
         private  void CheckDBTask()
         {
-            updateDB();
+            try
+            {
+                updateDB();
+            }
+            catch (Exception ex)
+            {
+                Application.Current.Dispatcher.Invoke(
+                  DispatcherPriority.Normal,
+                  new Action(() =>
+                  {
+                      ParentWindow.ShowMessage("本地数据校验失败，请重试。[" + ex.Message + "]", 2);
+
+                      if (pageFinishProc != null)
+                          pageFinishProc(this.frontWin == 0 ? Consts.PAGE_ID.PID_SET_PASSWORD_RETRY : Consts.PAGE_ID.PID_PASSWORD_LOGIN_RETRY);
+                  }));
+                return;
+            }
 
             Application.Current.Dispatcher.Invoke(
               DispatcherPriority.Normal,
@@ -589,8 +605,16 @@ namespace CaldeLix
             CopyCfgToDb();
             
 			// 取得本地登录界面的密码
-            String passwordLocal = caldeLixDao.GetPasswordInfo(phoneNum);
-            bool success = password.Equals(passwordLocal);
+            bool success = false;
+            try
+            {
+                String passwordLocal = caldeLixDao.GetPasswordInfo(phoneNum);
+                success = password.Equals(passwordLocal);
+            }
+            catch (Exception ex)
+            {
+                Utils.ShowDebug(ex.Message);
+            }
 
             Application.Current.Dispatcher.Invoke(
             DispatcherPriority.Normal,
@@ -696,6 +720,7 @@ namespace CaldeLix
 
 
                 DownloadShopInfoRes resX = response.Data;
+                bool syncFailed = false;
 
                 try
                 {
@@ -748,11 +773,12 @@ namespace CaldeLix
                 }
                 catch (Exception ex)
                 {
-
+                    syncFailed = true;
+                    Utils.ShowDebug(ex.Message);
                 }
 
                 updateArgs[0] = "90";
-                updateArgs[1] = "数据更新成功。";
+                updateArgs[1] = syncFailed ? "数据更新失败。" : "数据更新成功。";
 
                 //erase cached temporary table
                 caldeLixDao.BulkDelGoodsInfo(shopId);
@@ -815,6 +841,7 @@ namespace CaldeLix
                         req.AddHeader("Accept", "application/json");
 
                         byte[] response = client.DownloadData(req);
+                        bool syncFailed = false;
 
               
 
@@ -863,7 +890,8 @@ namespace CaldeLix
                         }
                         catch (Exception ex)
                         {
-
+                            syncFailed = true;
+                            Utils.ShowDebug(ex.Message);
                         }
                         //erase cached temporary table
                         caldeLixDao.BulkDelGoodsInfo(shopId);
@@ -878,13 +906,14 @@ namespace CaldeLix
                             Utils.SetTmpVal("USER_NM", personInfo.personName);
                         }
 
-                        UpdateProgressSync(new String[] { "90", "数据更新成功。"});
+                        UpdateProgressSync(new String[] { "90", syncFailed ? "数据更新失败。" : "数据更新成功。"});
 
 
                     }
                     catch (Exception ex)
                     {
-
+                        Utils.ShowDebug(ex.Message);
+                        UpdateProgressSync(new String[] { "90", "数据更新失败。" });
                     }
                     return null; 
 
