@@ -138,6 +138,7 @@ namespace CaldeLix.parent
                 case Key.D9:
                     // The timestamp is updated even when scanning is blocked, so digits typed in
                     // the OK state still delay the Enter-to-close.
+                    DateTime previousDateTime = lastDateTime;
                     lastDateTime = DateTime.Now;
                     if (!canAccessScan())
                     {
@@ -146,7 +147,7 @@ namespace CaldeLix.parent
                     if (!isFirst)
                     {
                         DateTime dt = DateTime.Now;
-                        TimeSpan value = dt.Subtract(lastDateTime);
+                        TimeSpan value = dt.Subtract(previousDateTime);
                         if (value.TotalMilliseconds <= Consts.SCAN_INTERVAL_MSC)
                         {
                             sb.Append(Utils.GetCharVal(e.Key));
@@ -154,6 +155,7 @@ namespace CaldeLix.parent
                         else
                         {
                             sb.Clear();
+                            sb.Append(Utils.GetCharVal(e.Key));
                         }
                     }
                     else
