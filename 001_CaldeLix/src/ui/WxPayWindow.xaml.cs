@@ -64,7 +64,7 @@ namespace CaldeLix.ui {
 
             // The amount goes out in cents, for example a ShouldPay of 12.50 becomes 1250.
             Wxpay.wxpayTradePay(shopId,orderId, payId,orderId,
-             (int)(vm.ShouldPay * 100D), Utils.GetLocalVal("TABLET_SERIALN_NUMBER"),
+             (int)Math.Round(vm.ShouldPay * 100D), Utils.GetLocalVal("TABLET_SERIALN_NUMBER"),
              this.payFunc);
         }
 
