@@ -5,6 +5,7 @@ using System.Data;
 using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Media.Imaging;
+using System.Runtime.InteropServices;
 using ZXing;
 using System.Windows.Media;
 using System.Drawing;
@@ -182,6 +183,7 @@ namespace CaldeLix.utils
                writer.Format = BarcodeFormat.CODE_128;
            }
            writer.Options.Height = height;
+           writer.Options.Width = width;
            writer.Options.Margin = 0;
            writer.Options.PureBarcode = true;  
 
@@ -195,11 +197,23 @@ namespace CaldeLix.utils
         /// </summary>
         public static BitmapSource BitmapToResource(Bitmap bmp, int width, int height)
         {
-                BitmapSource bs = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-                             bmp.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty,
+                IntPtr hBitmap = bmp.GetHbitmap();
+                BitmapSource bs;
+                try
+                {
+                    bs = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
+                             hBitmap, IntPtr.Zero, Int32Rect.Empty,
                              System.Windows.Media.Imaging.BitmapSizeOptions.FromWidthAndHeight(bmp.Width, bmp.Height));
+                }
+                finally
+                {
+                    DeleteObject(hBitmap);
+                }
             return bs;
         }
+
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
 
 
         /// <summary>
