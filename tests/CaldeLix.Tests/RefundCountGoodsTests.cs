@@ -51,5 +51,26 @@ namespace CaldeLix.Tests
             Assert.Equal(3d, line.backQuantity);
             Assert.Equal("04", line.orderStatus);
         }
+
+        // J27: the 本周 list of Page_Refund_History_Detail runs from Monday 00:00 up to the next
+        // Monday, so an order sold on Sunday is listed.
+        [LikeDbFact]
+        public void WeekListTakesSundayOrders()
+        {
+            LikeDb.Fresh();
+            DateTime sunday = Utils.WeekStart().AddDays(6).AddHours(12);
+            using (likedbEntities db = new likedbEntities())
+            {
+                db.tbl_OrderInfo.Add(new tbl_OrderInfo
+                {
+                    orderId = "W1", shopId = "S1", saleAmount = 30, refundAmount = 0, orderStatus = "01", paymentMode = "01",
+                    clerkId = "U1", orderPic = "", orderPicName = "", orderTime = sunday, insertDatetime = sunday,
+                    updateDatetime = sunday, delFlg = "0", isModified = "1", vipId = ""
+                });
+                db.SaveChanges();
+            }
+
+            Assert.Single(caldeLixDao.GetOrderInfoList(Utils.WeekStart(), Utils.WeekEnd()), o => o.orderId == "W1");
+        }
     }
 }

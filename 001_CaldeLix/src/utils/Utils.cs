@@ -456,9 +456,9 @@ namespace CaldeLix.utils
                 weekday = 7;
             }
             DateTime dto = DateTime.Now;
-            // Returns 00:00 on the Sunday of this week, the start of that day rather than its end.
-            // Example: on Wednesday (3) it adds 4.
-            return DateTime.Parse(dto.AddDays(7 - weekday).ToString("yyyy-MM-dd") + " 00:00:00");
+            // Returns 00:00 on the Monday after this week, an exclusive end that covers all of Sunday.
+            // Example: on Wednesday (3) it adds 5.
+            return DateTime.Parse(dto.AddDays(8 - weekday).ToString("yyyy-MM-dd") + " 00:00:00");
         }
 
         /// <summary>
