@@ -28,7 +28,14 @@ namespace CaldeLix
         {
             Task task = new Task(() =>
             {
-                downloadShop();
+                try
+                {
+                    downloadShop();
+                }
+                catch (Exception)
+                {
+                    Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => { this.DialogResult = false; }));
+                }
 
             });
 
@@ -75,7 +82,7 @@ namespace CaldeLix
             UpdateProgress(step, msg);
             // Reaching 100 closes the window with DialogResult true. This only works when the
             // window was opened with ShowDialog. If a DAO call throws, the task stops before 100
-            // and the window stays open.
+            // and the window closes with DialogResult false.
             if (step == 100)
             {
                 this.DialogResult = true;
