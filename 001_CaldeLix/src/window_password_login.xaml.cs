@@ -139,8 +139,16 @@ namespace CaldeLix
 		// ログインタスク
 		private void LoginTask( string password, string phoneNum)
 		{
-			var info = caldeLixDao.GetPasswordInfo( phoneNum );
-			var success = password.Equals( info );
+			var success = false;
+			try
+			{
+				var info = caldeLixDao.GetPasswordInfo( phoneNum );
+				success = password.Equals( info );
+			}
+			catch (Exception)
+			{
+				success = false;
+			}
 			Application.Current.Dispatcher.Invoke( DispatcherPriority.Normal, new DelLoginFunc(LoginFunc), success, phoneNum );
 		}
 
