@@ -20,10 +20,10 @@ namespace CaldeLix.parent
         public const int PAY_STATUS_WAITING = 2;
         public const int PAY_STATUS_OK = 3;
 
-        protected String gk = "";
-        protected String gl = "";
-        protected String gm = "";
-        protected double gn;
+        protected String mShopId = "";
+        protected String mOrderId = "";
+        protected String mSubjectId = "";
+        protected double mPrice;
         protected bool isFirst = true;
         protected System.Text.StringBuilder sb = new System.Text.StringBuilder();
         protected bool loopFlag = true;

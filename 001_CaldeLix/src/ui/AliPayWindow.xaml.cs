@@ -31,10 +31,10 @@ namespace CaldeLix.ui
 
             Loaded += CashPayWindow_Loaded;
 
-            gk = shopId;
-            gl = orderId;
-            gm = subjectId;
-            gn = price;
+            mShopId = shopId;
+            mOrderId = orderId;
+            mSubjectId = subjectId;
+            mPrice = price;
 
             payObj = new Alipay();
         }
@@ -67,9 +67,9 @@ namespace CaldeLix.ui
 
             DelePayFunc fn = payFunc;
 
-            var memo = gl;
+            var memo = mOrderId;
             // The charge is for ShouldPay, the price minus the accepted discount.
-            payObj.alipayTradePay(gk, gl, payId, memo, vm.ShouldPay.ToString(), fn);
+            payObj.alipayTradePay(mShopId, mOrderId, payId, memo, vm.ShouldPay.ToString(), fn);
         }
 
         protected override void payFunc(string[] obj)
@@ -90,7 +90,7 @@ namespace CaldeLix.ui
                 pay_status = 2;
                 vm.SetPayStatus(pay_status, "支付请求发送成功，等待支付结果。");
                 
-                payObj.getAlipayStatus(gk, gl, payStatusFunc);
+                payObj.getAlipayStatus(mShopId, mOrderId, payStatusFunc);
             }
             else
             {
@@ -135,7 +135,7 @@ namespace CaldeLix.ui
                             return;
                         }
 
-                        payObj.getAlipayStatus(gk, gl, payStatusFunc);
+                        payObj.getAlipayStatus(mShopId, mOrderId, payStatusFunc);
                     }
                     else if (App.alipayErrorStatusMap.ContainsKey(alipayStatus))
                     {
