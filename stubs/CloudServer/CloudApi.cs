@@ -43,14 +43,14 @@ namespace CloudServer
                     db[kv.Key] = a.Select(n => n.DeepClone().AsObject()).ToList();
                 }
             }
-            for (int i = 0; i < T("goods").Count; i++)
+            for (int i = 0; i < Table("goods").Count; i++)
             {
-                var g = Project(T("goods")[i], GoodsStr, GoodsNum);
+                var g = Project(Table("goods")[i], GoodsStr, GoodsNum);
                 foreach (var k in GoodsDates)
                 {
                     g[k] = (SecOf(Str(g, k)) is var s && s > 0 ? s : now).ToString();
                 }
-                T("goods")[i] = g;
+                Table("goods")[i] = g;
             }
             foreach (var r in db.Values.SelectMany(l => l))
             {
@@ -60,7 +60,7 @@ namespace CloudServer
             trades.Clear();
         }
 
-        private List<JsonObject> T(string table) => db.TryGetValue(table, out var l) ? l : db[table] = new List<JsonObject>();
+        private List<JsonObject> Table(string table) => db.TryGetValue(table, out var l) ? l : db[table] = new List<JsonObject>();
 
         private static JsonObject Out(JsonObject r)
         {
@@ -74,40 +74,40 @@ namespace CloudServer
         private static JsonObject Res(int code, string message) => new JsonObject { ["returnCode"] = code, ["message"] = message };
 
         private string NextId(string table, string key) =>
-            (T(table).Select(x => long.TryParse(Str(x, key), out var n) ? n : 0).DefaultIfEmpty(0).Max() + 1).ToString("D6");
+            (Table(table).Select(x => long.TryParse(Str(x, key), out var n) ? n : 0).DefaultIfEmpty(0).Max() + 1).ToString("D6");
 
         private JsonNode Route(Call c)
         {
-            switch (c.S(0))
+            switch (c.Segment(0))
             {
                 case "cashier":
-                    return c.S(1) == "initShop" ? InitShop(c.S(2), c) : c.S(1) == "downloadShopInfo" ? DownloadShopInfo(c.S(2), c) : null;
+                    return c.Segment(1) == "initShop" ? InitShop(c.Segment(2), c) : c.Segment(1) == "downloadShopInfo" ? DownloadShopInfo(c.Segment(2), c) : null;
                 case "user":
-                    return c.S(1) == "sendVerificationCode" ? SendVerificationCode(c.S(2), c) : c.S(1) == "login" ? Login(c) : null;
+                    return c.Segment(1) == "sendVerificationCode" ? SendVerificationCode(c.Segment(2), c) : c.Segment(1) == "login" ? Login(c) : null;
                 case "uploadShopInfo":
-                    return UploadShopInfo(c.S(1), c);
+                    return UploadShopInfo(c.Segment(1), c);
                 case "wxpayTradePay":
-                    return TradePay(true, c.S(1), c);
+                    return TradePay(true, c.Segment(1), c);
                 case "alipayTradePay":
-                    return TradePay(false, c.S(1), c);
+                    return TradePay(false, c.Segment(1), c);
                 case "getWxpayStatus":
-                    return PayStatus(true, c.S(1), c.S(2));
+                    return PayStatus(true, c.Segment(1), c.Segment(2));
                 case "getAlipayStatus":
-                    return PayStatus(false, c.S(1), c.S(2));
+                    return PayStatus(false, c.Segment(1), c.Segment(2));
                 case "statistics":
-                    return c.S(1) == "getSettlementInfo" ? GetSettlementInfo(c.S(2), c) : null;
+                    return c.Segment(1) == "getSettlementInfo" ? GetSettlementInfo(c.Segment(2), c) : null;
                 case "purchase":
-                    return c.S(1) == "doPurchaseOrder" ? DoPurchaseOrder(c.S(2), c)
-                        : c.S(1) == "getPurchaseOrderInfoList" ? GetPurchaseOrderInfoList(c.S(2), c)
-                        : c.S(1) == "getPurchaseOrderDetailInfoList" ? GetPurchaseOrderDetailInfoList(c.S(2), c) : null;
+                    return c.Segment(1) == "doPurchaseOrder" ? DoPurchaseOrder(c.Segment(2), c)
+                        : c.Segment(1) == "getPurchaseOrderInfoList" ? GetPurchaseOrderInfoList(c.Segment(2), c)
+                        : c.Segment(1) == "getPurchaseOrderDetailInfoList" ? GetPurchaseOrderDetailInfoList(c.Segment(2), c) : null;
                 case "orderGoodsDetail":
-                    return OrderGoodsDetail(c.S(1), c);
+                    return OrderGoodsDetail(c.Segment(1), c);
                 case "uploadGoodsInfo":
-                    return UploadGoodsInfo(c.S(1), c);
+                    return UploadGoodsInfo(c.Segment(1), c);
                 case "delGoodsInfo":
-                    return DelGoodsInfo(c.S(1), c.S(2), c);
+                    return DelGoodsInfo(c.Segment(1), c.Segment(2), c);
                 case "vip":
-                    return c.S(1) == "addVipInfo" ? AddVipInfo(c.S(2), c) : null;
+                    return c.Segment(1) == "addVipInfo" ? AddVipInfo(c.Segment(2), c) : null;
             }
             return null;
         }
@@ -121,16 +121,16 @@ namespace CloudServer
             {
                 return new JsonObject { ["returnCode"] = "-1", ["shopName"] = null, ["message"] = "店铺编号不存在" };
             }
-            Console.WriteLine("[initShop] tablet " + c.P("tabletSerialnNumber") + " bound to shop " + shopId);
+            Console.WriteLine("[initShop] tablet " + c.Param("tabletSerialnNumber") + " bound to shop " + shopId);
             return new JsonObject { ["returnCode"] = "0", ["shopName"] = Str(shop, "shopName"), ["message"] = "" };
         }
 
         private JsonObject FindUser(string phone, string shopId) =>
-            T("users").FirstOrDefault(u => Str(u, "phoneForLogin") == phone && Str(u, "shopId") == shopId && Str(u, "delFlg") == "0");
+            Table("users").FirstOrDefault(u => Str(u, "phoneForLogin") == phone && Str(u, "shopId") == shopId && Str(u, "delFlg") == "0");
 
         private JsonNode SendVerificationCode(string phone, Call c)
         {
-            var shopId = c.P("shopId");
+            var shopId = c.Param("shopId");
             if (!ShopOk(shopId)) return Res(-1, "店铺编号不存在");
             if (phone == null || FindUser(phone, shopId) == null) return Res(-1, "该手机号不是本店用户");
             var code = Random.Shared.Next(0, 1000000).ToString("D6");
@@ -141,10 +141,10 @@ namespace CloudServer
 
         private JsonNode Login(Call c)
         {
-            var phone = c.P("phone");
-            var shopId = c.P("shopId");
+            var phone = c.Param("phone");
+            var shopId = c.Param("shopId");
             if (!ShopOk(shopId) || phone == null || FindUser(phone, shopId) == null) return Res(-1, "该手机号不是本店用户");
-            if (!codes.TryGetValue(phone, out var e) || e.code != c.P("verificationCode") || e.until < DateTime.Now)
+            if (!codes.TryGetValue(phone, out var e) || e.code != c.Param("verificationCode") || e.until < DateTime.Now)
             {
                 return Res(-1, "验证码错误或已过期");
             }
@@ -163,15 +163,15 @@ namespace CloudServer
         /// </summary>
         private JsonNode DownloadShopInfo(string shopId, Call c)
         {
-            var res = new JsonObject { ["returnCode"] = -1, ["message"] = "", ["downloadSycTime"] = 0, ["shopId"] = shopId ?? "", ["tabletSerialnNumber"] = c.P("tabletSerialnNumber") ?? "" };
+            var res = new JsonObject { ["returnCode"] = -1, ["message"] = "", ["downloadSycTime"] = 0, ["shopId"] = shopId ?? "", ["tabletSerialnNumber"] = c.Param("tabletSerialnNumber") ?? "" };
             if (!ShopOk(shopId))
             {
                 res["message"] = "店铺编号不存在";
                 return res;
             }
             long since = 0;
-            if (c.P("initShopFlg") != "1" && long.TryParse(c.P("lastDownloadSynTime"), out var last)) since = last / 1000;
-            JsonArray L(string t) => new JsonArray(T(t).Where(r => Num(r, "_syn") >= since).Select(r => (JsonNode)Out(r)).ToArray());
+            if (c.Param("initShopFlg") != "1" && long.TryParse(c.Param("lastDownloadSynTime"), out var last)) since = last / 1000;
+            JsonArray L(string t) => new JsonArray(Table(t).Where(r => Num(r, "_syn") >= since).Select(r => (JsonNode)Out(r)).ToArray());
             res["returnCode"] = 0;
             res["downloadSycTime"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
             res["roleInfoList"] = L("roles");
@@ -210,7 +210,7 @@ namespace CloudServer
         private int Upsert(string table, JsonArray items, string key, string[] strKeys, string[] numKeys, string shopId)
         {
             if (items == null) return 0;
-            var list = T(table);
+            var list = Table(table);
             foreach (var item in items.OfType<JsonObject>())
             {
                 var rec = Project(item, strKeys, numKeys);
@@ -231,10 +231,10 @@ namespace CloudServer
         /// </summary>
         private JsonNode TradePay(bool wx, string shopId, Call c)
         {
-            var no = c.P("out_trade_no", "outTradeNo");
+            var no = c.Param("out_trade_no", "outTradeNo");
             if (!ShopOk(shopId) || string.IsNullOrEmpty(no)) return JsonValue.Create("FAIL");
-            var code = c.P("authCode", "auth_code") ?? "";
-            var amountText = (wx ? c.P("totalFee", "total_fee") : c.P("totalAmount", "total_amount")) ?? "";
+            var code = c.Param("authCode", "auth_code") ?? "";
+            var amountText = (wx ? c.Param("totalFee", "total_fee") : c.Param("totalAmount", "total_amount")) ?? "";
             double.TryParse(amountText.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out var amount);
             if (wx) amount /= 100;
             var paid = wx ? "SUCCESS" : "10000";
@@ -267,7 +267,7 @@ namespace CloudServer
         private JsonNode GetSettlementInfo(string shopId, Call c)
         {
             var f = new Dictionary<string, double> { ["returnCode"] = -1 };
-            if (ShopOk(shopId) && Time(c.P("startDatetime"), out var from) && Time(c.P("endDatetime"), out var to) && from < to)
+            if (ShopOk(shopId) && Time(c.Param("startDatetime"), out var from) && Time(c.Param("endDatetime"), out var to) && from < to)
             {
                 f = Figures(from, to);
                 var prev = Figures(from - (to - from), from);
@@ -290,10 +290,10 @@ namespace CloudServer
 
         private Dictionary<string, double> Figures(DateTime from, DateTime to)
         {
-            var sold = T("orders").Where(o => Str(o, "delFlg") != "1" && (Str(o, "orderStatus") == "01" || Str(o, "orderStatus") == "04"))
+            var sold = Table("orders").Where(o => Str(o, "delFlg") != "1" && (Str(o, "orderStatus") == "01" || Str(o, "orderStatus") == "04"))
                 .Where(o => Local(SecOf(Str(o, "orderTime"))) is var t && t >= from && t < to).ToList();
             var ids = new HashSet<string>(sold.Select(o => Str(o, "orderId")));
-            var lines = T("orderDetails").Where(d => ids.Contains(Str(d, "orderId")) && Str(d, "delFlg") != "1").ToList();
+            var lines = Table("orderDetails").Where(d => ids.Contains(Str(d, "orderId")) && Str(d, "delFlg") != "1").ToList();
             IEnumerable<JsonObject> By(string mode) => sold.Where(o => Str(o, "paymentMode") == mode);
             double Paid(JsonObject o) => Num(o, "saleAmount") - Num(o, "preferentialPrice");
             double Div(double a, double b) => b == 0 ? 0 : a / b;
@@ -341,9 +341,9 @@ namespace CloudServer
             var rec = Project(po, PoStr, PoNum);
             rec["shopId"] = shopId;
             foreach (var k in PoDates) rec[k] = Iso(PoDate(po, k));
-            T("purchaseOrders").RemoveAll(r => Str(r, "PurchaseOrderId") == id);
-            T("purchaseOrders").Add(rec);
-            T("purchaseOrderDetails").RemoveAll(r => Str(r, "PurchaseOrderId") == id);
+            Table("purchaseOrders").RemoveAll(r => Str(r, "PurchaseOrderId") == id);
+            Table("purchaseOrders").Add(rec);
+            Table("purchaseOrderDetails").RemoveAll(r => Str(r, "PurchaseOrderId") == id);
             foreach (var d in details)
             {
                 var dr = Project(d, PdStr, PdNum);
@@ -351,7 +351,7 @@ namespace CloudServer
                 dr["PurchaseOrderId"] = id;
                 dr["insertDatetime"] = Iso(PoDate(d, "insertDatetime"));
                 dr["updateDatetime"] = Iso(PoDate(d, "updateDatetime"));
-                T("purchaseOrderDetails").Add(dr);
+                Table("purchaseOrderDetails").Add(dr);
             }
             var mail = Str(rec, "mailTo");
             if (!string.IsNullOrWhiteSpace(mail)) Console.WriteLine("[mail] 进货单 " + id + " (" + details.Count + " 项) 发送至 " + mail);
@@ -371,26 +371,26 @@ namespace CloudServer
 
         private JsonNode GetPurchaseOrderInfoList(string shopId, Call c)
         {
-            int.TryParse(c.P("startIndex"), out var start);
-            if (!int.TryParse(c.P("dataSize"), out var size)) size = 12;
-            var list = T("purchaseOrders").Where(r => Str(r, "shopId") == shopId && Str(r, "delFlg") != "1")
+            int.TryParse(c.Param("startIndex"), out var start);
+            if (!int.TryParse(c.Param("dataSize"), out var size)) size = 12;
+            var list = Table("purchaseOrders").Where(r => Str(r, "shopId") == shopId && Str(r, "delFlg") != "1")
                 .OrderByDescending(r => Str(r, "createDateTime"), StringComparer.Ordinal).Skip(Math.Max(start, 0)).Take(size);
             return new JsonObject { ["returnCode"] = ShopOk(shopId) ? 0 : -1, ["purchaseOrderInfoList"] = new JsonArray(list.Select(r => (JsonNode)Out(r)).ToArray()) };
         }
 
         private JsonNode GetPurchaseOrderDetailInfoList(string shopId, Call c)
         {
-            var id = c.P("purchaseOrderId");
-            var list = T("purchaseOrderDetails").Where(r => Str(r, "shopId") == shopId && Str(r, "PurchaseOrderId") == id)
+            var id = c.Param("purchaseOrderId");
+            var list = Table("purchaseOrderDetails").Where(r => Str(r, "shopId") == shopId && Str(r, "PurchaseOrderId") == id)
                 .OrderBy(r => Str(r, "PurchaseOrderDetailId"), StringComparer.Ordinal).Select(r => (JsonNode)Out(r)).ToArray();
-            var found = T("purchaseOrders").Any(r => Str(r, "shopId") == shopId && Str(r, "PurchaseOrderId") == id);
+            var found = Table("purchaseOrders").Any(r => Str(r, "shopId") == shopId && Str(r, "PurchaseOrderId") == id);
             return new JsonObject { ["returnCode"] = found ? 0 : -1, ["purchaseOrderDetailInfoList"] = new JsonArray(list) };
         }
 
         // ---- goods ----
 
         private JsonObject Goods(string shopId, string barcode) =>
-            T("goods").FirstOrDefault(g => Str(g, "shopId") == shopId && Str(g, "goodsBarCode") == barcode && Str(g, "delFlg") == "0");
+            Table("goods").FirstOrDefault(g => Str(g, "shopId") == shopId && Str(g, "goodsBarCode") == barcode && Str(g, "delFlg") == "0");
 
         /// <summary>Goods as these replies give them: times as date text (the cashier's Convert.ToDateTime reads them).</summary>
         private static JsonObject GoodsReply(JsonObject g)
@@ -403,12 +403,12 @@ namespace CloudServer
         /// <summary>GoodsResultRes: existCode 0 = the shop has the goods; otherwise the product library may know the code.</summary>
         private JsonNode OrderGoodsDetail(string shopId, Call c)
         {
-            var code = c.P("goodsBarCode");
+            var code = c.Param("goodsBarCode");
             var res = new JsonObject { ["returnCode"] = -1, ["existCode"] = 1, ["goodsInfo"] = null };
             if (!ShopOk(shopId) || string.IsNullOrEmpty(code)) return res;
             res["returnCode"] = 0;
             var g = Goods(shopId, code);
-            var p = T("products").FirstOrDefault(x => Str(x, "goodsBarCode") == code);
+            var p = Table("products").FirstOrDefault(x => Str(x, "goodsBarCode") == code);
             if (g != null)
             {
                 res["existCode"] = 0;
@@ -433,7 +433,7 @@ namespace CloudServer
             if (!ShopOk(shopId) || string.IsNullOrWhiteSpace(code) || string.IsNullOrWhiteSpace(Str(gi, "goodsName"))) return res;
             res["returnCode"] = 0;
             var id = Str(gi, "goodsId");
-            var old = string.IsNullOrEmpty(id) ? null : T("goods").FirstOrDefault(g => Str(g, "shopId") == shopId && Str(g, "goodsId") == id);
+            var old = string.IsNullOrEmpty(id) ? null : Table("goods").FirstOrDefault(g => Str(g, "shopId") == shopId && Str(g, "goodsId") == id);
             var same = Goods(shopId, code);
             if (same != null && same != old)
             {
@@ -453,9 +453,9 @@ namespace CloudServer
             rec["updateDatetime"] = now.ToString();
             rec["priceEtcUpdateDatetime"] = old != null && Num(old, "goodsSellPrice") == Num(rec, "goodsSellPrice") ? Str(old, "priceEtcUpdateDatetime") : now.ToString();
             rec["_syn"] = now;
-            if (old != null) T("goods").Remove(old);
-            T("goods").Add(rec);
-            Console.WriteLine("[goods] " + (old != null ? "updated " : "added ") + Str(rec, "goodsId") + " " + code + " by " + c.P("operatorId") + " (" + c.P("operationForm") + ")");
+            if (old != null) Table("goods").Remove(old);
+            Table("goods").Add(rec);
+            Console.WriteLine("[goods] " + (old != null ? "updated " : "added ") + Str(rec, "goodsId") + " " + code + " by " + c.Param("operatorId") + " (" + c.Param("operationForm") + ")");
             res["goodsInfo"] = GoodsReply(rec);
             return res;
         }
@@ -463,13 +463,13 @@ namespace CloudServer
         /// <summary>Marks the goods deleted (delFlg "1"), so the next sync removes it from the tablets.</summary>
         private JsonNode DelGoodsInfo(string shopId, string goodsId, Call c)
         {
-            var g = T("goods").FirstOrDefault(x => Str(x, "shopId") == shopId && Str(x, "goodsId") == goodsId && Str(x, "delFlg") == "0");
+            var g = Table("goods").FirstOrDefault(x => Str(x, "shopId") == shopId && Str(x, "goodsId") == goodsId && Str(x, "delFlg") == "0");
             if (!ShopOk(shopId) || g == null) return new JsonObject { ["returnCode"] = -1, ["existCode"] = 0, ["goodsInfo"] = null };
             var now = Now();
             g["delFlg"] = "1";
             g["updateDatetime"] = now.ToString();
             g["_syn"] = now;
-            Console.WriteLine("[goods] deleted " + goodsId + " by " + c.P("operator") + " (" + c.P("operationForm") + ")");
+            Console.WriteLine("[goods] deleted " + goodsId + " by " + c.Param("operator") + " (" + c.Param("operationForm") + ")");
             return new JsonObject { ["returnCode"] = 0, ["existCode"] = 1, ["goodsInfo"] = GoodsReply(g) };
         }
 
@@ -487,7 +487,7 @@ namespace CloudServer
         /// <summary>Body or form: AddVipInfoReq {shopId, phoneNumber, vipName}. Reply: AddVipInfoRes {returnCode, msg, vipInfo}.</summary>
         private JsonNode AddVipInfo(string shopId, Call c)
         {
-            var phone = c.P("phoneNumber")?.Trim();
+            var phone = c.Param("phoneNumber")?.Trim();
             var res = new JsonObject { ["returnCode"] = -1, ["msg"] = "", ["vipInfo"] = null };
             if (!ShopOk(shopId))
             {
@@ -499,15 +499,15 @@ namespace CloudServer
                 res["msg"] = "手机号码格式不正确";
                 return res;
             }
-            var v = T("vips").FirstOrDefault(x => Str(x, "shopId") == shopId && Str(x, "phoneNumber") == phone && Str(x, "delFlg") == "0");
+            var v = Table("vips").FirstOrDefault(x => Str(x, "shopId") == shopId && Str(x, "phoneNumber") == phone && Str(x, "delFlg") == "0");
             if (v != null)
             {
                 res["msg"] = "该手机号已是会员";
                 res["vipInfo"] = VipReply(v);
                 return res;
             }
-            v = new JsonObject { ["shopId"] = shopId, ["vipId"] = NextId("vips", "vipId"), ["vipName"] = c.P("vipName") ?? "", ["phoneNumber"] = phone, ["delFlg"] = "0", ["_syn"] = Now() };
-            T("vips").Add(v);
+            v = new JsonObject { ["shopId"] = shopId, ["vipId"] = NextId("vips", "vipId"), ["vipName"] = c.Param("vipName") ?? "", ["phoneNumber"] = phone, ["delFlg"] = "0", ["_syn"] = Now() };
+            Table("vips").Add(v);
             res["returnCode"] = 0;
             res["msg"] = "会员登记成功";
             res["vipInfo"] = VipReply(v);

@@ -196,10 +196,10 @@ namespace CloudServer
                 }
             }
 
-            public string S(int i) => i < Seg.Length ? Seg[i] : null;
+            public string Segment(int i) => i < Seg.Length ? Seg[i] : null;
 
             /// <summary>First parameter present under any of the names (the query, the form body or the JSON body).</summary>
-            public string P(params string[] names)
+            public string Param(params string[] names)
             {
                 foreach (var n in names)
                 {
