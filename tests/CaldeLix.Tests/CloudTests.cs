@@ -84,7 +84,7 @@ namespace CaldeLix.Tests
 
         static string NewId() => "T" + Guid.NewGuid().ToString("N").Substring(0, 16);
 
-        // J21/J22: a scanned 18-digit code pays; the status the pay page polls is in App's success maps
+        // A scanned 18-digit code pays; the status the pay page polls is in App's success maps
         // (wxpaySuccessStatusMap "SUCCESS", the Alipay map "10000").
         [Fact]
         public void WxpayAndAlipayPayThenStatusIsPaid()
@@ -119,7 +119,7 @@ namespace CaldeLix.Tests
             Get<SettlementInfo>("/likeServer/statistics/getSettlementInfo/{shopid}", new Dictionary<string, string> { ["shopid"] = Shop },
                 ("startDatetime", start), ("endDatetime", end)).Data;
 
-        // J26 + J29: the orders changed since the last upload (caldeLixDao.GetShopInfo, as Uplink's callers fill
+        // The orders changed since the last upload (caldeLixDao.GetShopInfo, as Uplink's callers fill
         // the request) reach the server, and the statistics page's day and month figures come from them. The
         // request body is UploadShopInfoReqEx's wire form: orders through the program's OrderInfo(tbl) (epoch
         // seconds); the lines as rows, because OrderDetailInfo (and so UploadShopInfoReqEx and Uplink) has WPF
@@ -167,7 +167,7 @@ namespace CaldeLix.Tests
             Assert.Equal(30, month.saleAmountByWechatpay);
         }
 
-        // J6: the first download, requested as page_sync builds it, is stored by caldeLixDao into a fresh
+        // The first download, requested as page_sync builds it, is stored by caldeLixDao into a fresh
         // database: goods, shop data and the signed-in phone's user, and the sync mark. This is page_sync's
         // downloadShop path (DownloadShopInfoRes, tbl beans): the normal path's DownloadShopInfoResEx holds
         // GoodsInfo and OrderDetailInfo, whose WPF fields cannot load here.
@@ -209,7 +209,7 @@ namespace CaldeLix.Tests
             Assert.False(PERMISSION.Create(shopId, caldeLixDao.GetUserInfo("13800000002", shopId).userRole).HasPermission("059"));
         }
 
-        // J31: the PLU upload reaches the label scale at KEY_WEIGHT_IP_ADDRESS on port 4001, one CRLF line a
+        // The PLU upload reaches the label scale at KEY_WEIGHT_IP_ADDRESS on port 4001, one CRLF line a
         // command; the price is doubled, in cents. The stand-in scale listens on loopback before the helper
         // starts, so the helper's broadcast search (its fallback when the connect fails) never runs.
         [LikeDbFact]

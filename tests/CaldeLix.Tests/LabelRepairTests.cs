@@ -11,7 +11,7 @@ namespace CaldeLix.Tests
 {
     public class LabelRepairTests
     {
-        // J39/J40: the stub's downloadable template loads through GoodsLabel.Create as the label
+        // The stub's downloadable template loads through GoodsLabel.Create as the label
         // dialog and the print page read it from label/, with its background picture, and has the
         // items and preview texts the preview and print need.
         [Fact]
@@ -37,7 +37,7 @@ namespace CaldeLix.Tests
             Assert.Equal(BarCode.BARCODE_EAN_13, BarCode.CheckBarcode(label.goodsBarcode.context));
         }
 
-        // J41: the repair tool's StartupUri names a window compiled into it (else it dies at start).
+        // The repair tool's StartupUri names a window compiled into it (else it dies at start).
         [Fact]
         public void RepairToolStartupWindowIsCompiled()
         {
@@ -54,7 +54,7 @@ namespace CaldeLix.Tests
             Assert.Contains(Path.ChangeExtension(start, ".baml").ToLowerInvariant(), keys);
         }
 
-        // J39: the label barcode's symbology: EAN-8/13 only with a right check digit, else CODE_128.
+        // The label barcode's symbology: EAN-8/13 only with a right check digit, else CODE_128.
         [Fact]
         public void BarcodeFormatFollowsCheckDigit()
         {

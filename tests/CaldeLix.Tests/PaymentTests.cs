@@ -15,7 +15,7 @@ namespace CaldeLix.Tests
     [Collection(LikeDbCollection.Name)]
     public class PaymentTests
     {
-        // J20/J23: the receipt's order barcode is CODE128 set B; the length byte counts the "{B".
+        // The receipt's order barcode is CODE128 set B; the length byte counts the "{B".
         [Fact]
         public void ReceiptOrderBarcodeIsCode128SetB()
         {
@@ -28,7 +28,7 @@ namespace CaldeLix.Tests
             Assert.Equal(expected, esc.getPrintData());
         }
 
-        // J24: a drawer kick that cannot reach the serial printer fails, so openCash reports it.
+        // A drawer kick that cannot reach the serial printer fails, so openCash reports it.
         [LikeDbFact]
         public void DrawerOnUnreachableSerialPrinterFails()
         {

@@ -6,8 +6,9 @@ using Xunit;
 namespace CaldeLix.Tests
 {
     /// <summary>
-    /// J32–J35 run in page code-behind (Page_Stock, Page_PurChase_History: WPF types) and J36/J37 are
-    /// read back in WPF windows or Windows printing, so only the display settings (J38) run here.
+    /// Purchase orders run in page code-behind (Page_Stock, Page_PurChase_History: WPF types) and the
+    /// scale and printer settings are read back in WPF windows or Windows printing, so only the display
+    /// settings run here.
     /// </summary>
     [Collection(LikeDbCollection.Name)]
     public class PurchaseSettingsTests
@@ -19,7 +20,7 @@ namespace CaldeLix.Tests
         [DllImport("libc", SetLastError = true)] static extern int read(int fd, byte[] buf, int count);
         [DllImport("libc", SetLastError = true)] static extern int close(int fd);
 
-        // J38: the port SettingGuestDisPlayWindow saves is where the pole display writes the amount
+        // The port SettingGuestDisPlayWindow saves is where the pole display writes the amount
         // (a Linux pseudo-terminal stands for the serial port).
         [LikeDbFact]
         public void PoleDisplayWritesToSavedPort()

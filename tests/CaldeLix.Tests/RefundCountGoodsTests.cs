@@ -10,7 +10,7 @@ namespace CaldeLix.Tests
     [Collection(LikeDbCollection.Name)]
     public class RefundCountGoodsTests
     {
-        // J27: a line refund on an order sold before the last upload marks order and line refunded
+        // A line refund on an order sold before the last upload marks order and line refunded
         // with the cumulative amounts page_refund.RefundTask passes, and the next upload
         // (UpLinkTask → caldeLixDao.GetShopInfo) carries both.
         [LikeDbFact]
@@ -52,7 +52,7 @@ namespace CaldeLix.Tests
             Assert.Equal("04", line.orderStatus);
         }
 
-        // J27: the 本周 list of Page_Refund_History_Detail runs from Monday 00:00 up to the next
+        // The 本周 list of Page_Refund_History_Detail runs from Monday 00:00 up to the next
         // Monday, so an order sold on Sunday is listed.
         [LikeDbFact]
         public void WeekListTakesSundayOrders()

@@ -7,7 +7,7 @@ using Xunit;
 namespace CaldeLix.Tests
 {
     /// <summary>
-    /// Selling on tab 结算 (J9–J19): the lookups the pages and dialogs make. The pages themselves
+    /// Selling on tab 结算: the lookups the pages and dialogs make. The pages themselves
     /// (Page_Settle, Page_OrderList, the dialogs) are WPF and cannot run here.
     /// </summary>
     [Collection(LikeDbCollection.Name)]
@@ -47,7 +47,7 @@ namespace CaldeLix.Tests
             return order;
         }
 
-        /// <summary>J9: insertByBarcode looks the scan up here; a miss opens Window_InsertGoods (J10).</summary>
+        /// <summary>insertByBarcode looks the scan up here; a miss opens Window_InsertGoods.</summary>
         [LikeDbFact]
         public void ScanFindsKnownBarcodeOnly()
         {
@@ -57,7 +57,7 @@ namespace CaldeLix.Tests
             Assert.Null(caldeLixDao.ScanBarcode("6901234567000", Shop));
         }
 
-        /// <summary>J11 (b): SearchGoodsWindow matches the end of a barcode and leaves deleted goods out.</summary>
+        /// <summary>SearchGoodsWindow matches the end of a barcode and leaves deleted goods out.</summary>
         [LikeDbFact]
         public void SearchGoodsMatchesBarcodeEnding()
         {
@@ -69,7 +69,7 @@ namespace CaldeLix.Tests
             Assert.Null(caldeLixDao.GetGoodsList("11111", ""));
         }
 
-        /// <summary>J12: Page_GoodsByClass pages of 12 by class; 无条码商品 and 散称商品 map to their own searches.</summary>
+        /// <summary>Page_GoodsByClass pages of 12 by class; 无条码商品 and 散称商品 map to their own searches.</summary>
         [LikeDbFact]
         public void ClassPagesOfTwelve()
         {
@@ -85,7 +85,7 @@ namespace CaldeLix.Tests
             Assert.Equal("W1", Assert.Single(caldeLixDao.GetGoodsListByClass(Shop, "999999", "", "", 12, 1)).goodsId);
         }
 
-        /// <summary>J13: a typed 0xx code is a PLU code; Page_Plu lists this shop's weighed goods by PLU code.</summary>
+        /// <summary>A typed 0xx code is a PLU code; Page_Plu lists this shop's weighed goods by PLU code.</summary>
         [LikeDbFact]
         public void PluCodeAndPluList()
         {
@@ -100,7 +100,7 @@ namespace CaldeLix.Tests
             Assert.Equal(new[] { "W1", "W2" }, caldeLixDao.GetPluList(Shop, 12, 1).Select(g => g.goodsId));
         }
 
-        /// <summary>J14: Page_Settle.DoEnter/GetInputData take a typed amount only in this form.</summary>
+        /// <summary>Page_Settle.DoEnter/GetInputData take a typed amount only in this form.</summary>
         [Fact]
         public void QuickCashAmountForm()
         {
@@ -111,7 +111,7 @@ namespace CaldeLix.Tests
             Assert.False(Utils.IsCashOnly("12.345"));
         }
 
-        /// <summary>J17: MemberSettingWindow finds a member of this shop by phone; a created member is found at once.</summary>
+        /// <summary>MemberSettingWindow finds a member of this shop by phone; a created member is found at once.</summary>
         [LikeDbFact]
         public void MemberByPhoneInOwnShop()
         {
@@ -122,7 +122,7 @@ namespace CaldeLix.Tests
             Assert.Null(caldeLixDao.GetVipInfo("S00002", "13800000000"));
         }
 
-        /// <summary>J18: Windows_HangUp lists the hung orders of this shop, the clerk id standing in for an unknown name.</summary>
+        /// <summary>Windows_HangUp lists the hung orders of this shop, the clerk id standing in for an unknown name.</summary>
         [LikeDbFact]
         public void HungOrdersOfThisShop()
         {
@@ -136,7 +136,7 @@ namespace CaldeLix.Tests
             Assert.Null(caldeLixDao.GetHangUpOrderInfoListNM("S00003"));
         }
 
-        /// <summary>J19: deleting the sale voids the order row; it is kept, marked 03.</summary>
+        /// <summary>Deleting the sale voids the order row; it is kept, marked 03.</summary>
         [LikeDbFact]
         public void DeletedSaleIsVoided()
         {

@@ -6,8 +6,8 @@ using Xunit;
 namespace CaldeLix.Tests
 {
     /// <summary>
-    /// Sign-in (J3, J4) as page_sync runs it, without its WPF page: the
-    /// pages themselves (J1, J2, J5, J7, J8) only run on Windows; the first sync (J6) is in CloudTests.
+    /// Sign-in as page_sync runs it, without its WPF page: the
+    /// pages themselves only run on Windows; the first sync is in CloudTests.
     /// </summary>
     [Collection(LikeDbCollection.Name)]
     public class SignInTests
@@ -16,7 +16,7 @@ namespace CaldeLix.Tests
         const string Owner = "13800000001";
         const string Clerk = "13800000002";
 
-        /// <summary>J3: Page_Sync.SavePasswordTask binds the till and keeps the password; a second setting replaces it.</summary>
+        /// <summary>Page_Sync.SavePasswordTask binds the till and keeps the password; a second setting replaces it.</summary>
         [LikeDbFact]
         public void SetPasswordBindsTheTillAndKeepsThePassword()
         {
@@ -35,7 +35,7 @@ namespace CaldeLix.Tests
             Assert.Equal("654321", caldeLixDao.GetPasswordInfo(Owner));
         }
 
-        /// <summary>J4: Page_Sync.LoginTask accepts only the password stored for that phone.</summary>
+        /// <summary>Page_Sync.LoginTask accepts only the password stored for that phone.</summary>
         [LikeDbFact]
         public void PasswordLoginMatchesOnlyThatPhonesPassword()
         {

@@ -10,14 +10,14 @@ namespace CaldeLix.Tests
     [Collection(LikeDbCollection.Name)]
     public class UtilTests
     {
-        // J31: the DaHua scale gets names as GB2312 area/position codes, four digits a character.
+        // The DaHua scale gets names as GB2312 area/position codes, four digits a character.
         [Fact]
         public void DaHuaEncodesChineseNameAsAreaPositionCodes()
         {
             Assert.Equal("38272591", DaHua.getHexStringM("苹果"));
         }
 
-        // J23/J24: the receipt and drawer transport follows KEY_TICKET_TYPE.
+        // The receipt and drawer transport follows KEY_TICKET_TYPE.
         [LikeDbFact]
         public void TicketPrinterPortFollowsSetting()
         {
@@ -30,7 +30,7 @@ namespace CaldeLix.Tests
             Assert.Equal(TicketType.Usb, TicketPrinterHelper.IsComTicketPrinter());
         }
 
-        // J26: the upload carries the orders changed since the last upload, and only those
+        // The upload carries the orders changed since the last upload, and only those
         // (UploadShopInfoReqEx wraps them in WPF-bound beans, which cannot load off Windows).
         [LikeDbFact]
         public void UploadCarriesOnlyOrdersChangedSinceLastUpload()
