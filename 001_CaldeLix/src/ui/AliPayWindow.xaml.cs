@@ -44,7 +44,7 @@ namespace CaldeLix.ui
             preferentialPrice.Focus();
             // pay_status runs 0 waiting for scan, 1 sending, 2 sent and polling, 3 paid, and -1
             // failed.
-            pay_status = 0;
+            pay_status = PAY_STATUS_NONE;
             vm.SetPayStatus(pay_status, "请扫描手机支付宝的支付码");            
         }
 
@@ -58,7 +58,7 @@ namespace CaldeLix.ui
                 return;
             }
 
-            pay_status = 1;
+            pay_status = PAY_STATUS_PAYING;
             vm.SetPayStatus(pay_status, "正在发起支付请求");
 
             long startTime = getCurrentTime();
@@ -82,12 +82,12 @@ namespace CaldeLix.ui
             {
                 Console.WriteLine("服务器请求超时～！");
 
-                pay_status = -1;
+                pay_status = PAY_STATUS_ERROR;
                 this.vm.SetPayStatus(this.pay_status, "支付请求发送失败，请检查网络。");
             }
             else if ("SUCCESS".Equals(ret) || "\"SUCCESS\"".Equals(ret))
             {
-                pay_status = 2;
+                pay_status = PAY_STATUS_WAITING;
                 vm.SetPayStatus(pay_status, "支付请求发送成功，等待支付结果。");
                 
                 payObj.getAlipayStatus(mShopId, mOrderId, payStatusFunc);
@@ -96,7 +96,7 @@ namespace CaldeLix.ui
             {
                 Console.WriteLine("服务器请求超时～！");
 
-                pay_status = -1;
+                pay_status = PAY_STATUS_ERROR;
                 this.vm.SetPayStatus(this.pay_status, "支付请求发送失败，请检查网络。");
             }
         }
@@ -111,7 +111,7 @@ namespace CaldeLix.ui
             {
                 Console.WriteLine("服务器请求超时～！");
 
-                pay_status = -1;
+                pay_status = PAY_STATUS_ERROR;
                 this.vm.SetPayStatus(this.pay_status, "查询支付结果超时，请确认客户手机的支付状态。");
             }
             else
@@ -122,7 +122,7 @@ namespace CaldeLix.ui
                 {
                     if (App.alipaySuccessStatusMap.ContainsKey(alipayStatus))
                     {
-                        pay_status = 3;
+                        pay_status = PAY_STATUS_OK;
                         vm.SetPayStatus(pay_status, "支付成功。");
                     }
                     else if (App.alipayPayingStatusMap.ContainsKey(alipayStatus))
@@ -130,7 +130,7 @@ namespace CaldeLix.ui
                         long currentTime = getCurrentTime();
                         if(currentTime >= endTime)
                         {
-                            pay_status = -1;
+                            pay_status = PAY_STATUS_ERROR;
                             vm.SetPayStatus(pay_status, "查询支付结果超时，请确认客户手机的支付状态。");
                             return;
                         }
@@ -142,7 +142,7 @@ namespace CaldeLix.ui
                         var msg = App.alipayErrorStatusMap[alipayStatus];
                         loopFlag = false;
 
-                        pay_status = -1;
+                        pay_status = PAY_STATUS_ERROR;
                         vm.SetPayStatus(pay_status, "支付失败(" + msg + ")");
                         Console.WriteLine(msg);
                     }

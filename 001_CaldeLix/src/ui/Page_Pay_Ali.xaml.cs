@@ -56,7 +56,7 @@ namespace CaldeLix.ui
         protected override void errorPayScan(string payId)
         {
             preferentialPrice.Focus();
-            pay_status = -1;
+            pay_status = PAY_STATUS_ERROR;
             vm.SetPayStatus(pay_status, "支付码错误，请扫描手机支付宝的支付码");
         }
 
@@ -76,7 +76,7 @@ namespace CaldeLix.ui
                 mContainer.ShowMessage("减免金额不正确。", 1);
                 return;
             }
-            pay_status = 1;
+            pay_status = PAY_STATUS_PAYING;
             mContainer.SetPayReady(false);
             vm.SetPayStatus(pay_status, "正在发起支付请求");
 
@@ -90,14 +90,14 @@ namespace CaldeLix.ui
             string payObjRet = obj[0];
             if ("SUCCESS".Equals(payObjRet) || "\"SUCCESS\"".Equals(payObjRet))
             {
-                pay_status = 2;
+                pay_status = PAY_STATUS_WAITING;
                 vm.SetPayStatus(pay_status, "支付请求发送成功，等待支付结果。");
                 payObj.getAlipayStatus(shopId, orderId, payStatusFunc);
             }
             else
             {
                 Console.WriteLine("服务器请求超时～！");
-                pay_status = -1;
+                pay_status = PAY_STATUS_ERROR;
                 vm.SetPayStatus(pay_status, "支付请求发送失败，请检查网络。");
                 mContainer.SetPayReady(true);
             }
@@ -108,7 +108,7 @@ namespace CaldeLix.ui
             if (ret[0].Equals(Consts.HTTP_ERROR))
             {
                 Console.WriteLine("服务器请求超时～！");
-                pay_status = -1;
+                pay_status = PAY_STATUS_ERROR;
                 vm.SetPayStatus(pay_status, "查询支付结果超时，请确认客户手机的支付状态。");
                 mContainer.SetPayReady(true);
                 return;
@@ -120,7 +120,7 @@ namespace CaldeLix.ui
             }
             if (App.alipaySuccessStatusMap.ContainsKey(alipayStatus))
             {
-                pay_status = 3;
+                pay_status = PAY_STATUS_OK;
                 mContainer.isPayFinish = true;
                 vm.SetPayStatus(pay_status, "支付成功。");
                 mContainer.SetPayReady(false);
@@ -130,7 +130,7 @@ namespace CaldeLix.ui
             {
                 if (getCurrentTime() >= endTime)
                 {
-                    pay_status = -1;
+                    pay_status = PAY_STATUS_ERROR;
                     vm.SetPayStatus(pay_status, "查询支付结果超时，请确认客户手机的支付状态。");
                     mContainer.SetPayReady(true);
                 }
@@ -144,7 +144,7 @@ namespace CaldeLix.ui
                 string errorMsg = App.alipayErrorStatusMap[alipayStatus];
                 loopFlag = false;
                 Console.WriteLine(errorMsg);
-                pay_status = -1;
+                pay_status = PAY_STATUS_ERROR;
                 vm.SetPayStatus(pay_status, "支付失败(" + errorMsg + ")");
                 mContainer.SetPayReady(true);
             }

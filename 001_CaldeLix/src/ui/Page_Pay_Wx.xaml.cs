@@ -55,7 +55,7 @@ namespace CaldeLix.ui
 		private void CashPayWindow_Loaded (object sender, RoutedEventArgs e)
 		{
 			preferentialPrice.Focus ();
-			pay_status = 0;
+			pay_status = PAY_STATUS_NONE;
 			vm.SetPayStatus (pay_status, "请扫描手机微信的支付码");
 
 			DoPermission();
@@ -64,7 +64,7 @@ namespace CaldeLix.ui
 		protected override void errorPayScan (string payId)
 		{
 			preferentialPrice.Focus();
-			pay_status = -1;
+			pay_status = PAY_STATUS_ERROR;
 			vm.SetPayStatus(pay_status, "支付码错误，请扫描手机微信的支付码");
         }
 
@@ -86,7 +86,7 @@ namespace CaldeLix.ui
 				mContainer.ShowMessage ("减免金额不正确。", 1);
 				return;
 			}
-			pay_status = 1;
+			pay_status = PAY_STATUS_PAYING;
 			// Pay stays not ready until a callback reports failure or timeout; after success it is
 			// never made ready again.
 			mContainer.SetPayReady (false);
@@ -111,7 +111,7 @@ namespace CaldeLix.ui
             if (null == payObj || "".Equals(payObj))
             {
                 Console.WriteLine("服务器请求超时～！");
-                pay_status = -1;
+                pay_status = PAY_STATUS_ERROR;
                 vm.SetPayStatus(pay_status, "支付请求发送失败，请检查网络。");
                 mContainer.SetPayReady (true);
             }
@@ -119,14 +119,14 @@ namespace CaldeLix.ui
             {
                 // SUCCESS is accepted bare or wrapped in double quotes. Only this reply starts
                 // polling for the result.
-                pay_status = 2;
+                pay_status = PAY_STATUS_WAITING;
                 vm.SetPayStatus(pay_status, "支付请求发送成功，等待支付结果。");
                 Wxpay.getWxpayStatus(shopId, orderId, new DelePayStatusFunc(payStatusFunc));
             }
             else 
             {
                 Console.WriteLine("服务器请求超时～！");
-                pay_status = -1;
+                pay_status = PAY_STATUS_ERROR;
                 vm.SetPayStatus(pay_status, "支付请求发送失败，请检查网络。");
                 mContainer.SetPayReady (true);
             }
@@ -139,7 +139,7 @@ namespace CaldeLix.ui
             if (ret[0].Equals(Consts.HTTP_ERROR))
             {
                 Console.WriteLine("服务器请求超时～！");
-                pay_status = -1;
+                pay_status = PAY_STATUS_ERROR;
                 vm.SetPayStatus(pay_status, "查询支付结果超时，请确认客户手机的支付状态。");
                 mContainer.SetPayReady (true);
             }
@@ -152,7 +152,7 @@ namespace CaldeLix.ui
                     // re-queries at once, until getCurrentTime reaches endTime.
                     if (App.wxpaySuccessStatusMap.ContainsKey(wxpayStatus))
                     {
-                        pay_status = 3;
+                        pay_status = PAY_STATUS_OK;
                         mContainer.isPayFinish = true;
                         vm.SetPayStatus(pay_status, "支付成功。");
                         mContainer.SetPayReady (false);
@@ -163,7 +163,7 @@ namespace CaldeLix.ui
                         long curTime = getCurrentTime();
                         if (curTime >= endTime)
                         {
-                            pay_status = -1;
+                            pay_status = PAY_STATUS_ERROR;
                             vm.SetPayStatus(pay_status, "查询支付结果超时，请确认客户手机的支付状态。");
                             mContainer.SetPayReady (true);
                         }
@@ -177,7 +177,7 @@ namespace CaldeLix.ui
                         string errorMsg = App.wxpayErrorStatusMap[wxpayStatus];
                         loopFlag = false;
                         Console.WriteLine(errorMsg);
-                        pay_status = -1;
+                        pay_status = PAY_STATUS_ERROR;
                         vm.SetPayStatus(pay_status, "支付失败(" + errorMsg + ")");
                         mContainer.SetPayReady (true);
                     }

@@ -37,7 +37,7 @@ namespace CaldeLix.ui {
         void CashPayWindow_Loaded(object sender, RoutedEventArgs e) {
             preferentialPrice.Focus();
             
-            pay_status = 0;
+            pay_status = PAY_STATUS_NONE;
             vm.SetPayStatus(pay_status,"请扫描手机微信的支付码");
 
         }
@@ -53,7 +53,7 @@ namespace CaldeLix.ui {
                 return;
             }
             //准备发送支付请求
-            pay_status = 1;
+            pay_status = PAY_STATUS_PAYING;
             vm.SetPayStatus(pay_status,"正在发起支付请求");
 
             //发送支付请求
@@ -77,21 +77,21 @@ namespace CaldeLix.ui {
             if (res == null || "".Equals(res)) {
                 Console.WriteLine("服务器请求超时～！");
 
-               pay_status = -1;
+               pay_status = PAY_STATUS_ERROR;
                vm.SetPayStatus(pay_status, "支付请求发送失败，请检查网络。");
                 return;
             }
 
             if ("SUCCESS".Equals(res) || "\"SUCCESS\"".Equals(res)) //如果成功，则成功
             {
-                pay_status = 2;
+                pay_status = PAY_STATUS_WAITING;
                 vm.SetPayStatus(pay_status,"支付请求发送成功，等待支付结果。");
                 //开启监听支付状态变化
                 Wxpay.getWxpayStatus(shopId, orderId, this.payStatusFunc);
             }else {
                 Console.WriteLine("服务器请求超时～！");
 
-                pay_status = -1;
+                pay_status = PAY_STATUS_ERROR;
                 vm.SetPayStatus(pay_status,"支付请求发送失败，请检查网络。");
             }
     }
@@ -104,7 +104,7 @@ namespace CaldeLix.ui {
           if(ret[0].Equals(Consts.HTTP_ERROR)){
               Console.WriteLine("服务器请求超时～！");
 
-              pay_status = -1;
+              pay_status = PAY_STATUS_ERROR;
               vm.SetPayStatus(pay_status,"查询支付结果超时，请确认客户手机的支付状态。");
 
             return;
@@ -115,7 +115,7 @@ namespace CaldeLix.ui {
             if (wxpayStatus != null) {
                 //微信付款成功
                 if (App.wxpaySuccessStatusMap.ContainsKey(wxpayStatus)) {
-                    pay_status = 3;
+                    pay_status = PAY_STATUS_OK;
                     vm.SetPayStatus(pay_status,"支付成功。");
 
                 } else if (App.wxpayPayingStatusMap.ContainsKey(wxpayStatus)) {
@@ -124,7 +124,7 @@ namespace CaldeLix.ui {
                     // Keeps querying while the customer is still paying, until endTime set in
                     // startPay.
                     if (cur_time >= endTime) { //超过时间，视为失败
-                        pay_status = -1;
+                        pay_status = PAY_STATUS_ERROR;
                         vm.SetPayStatus(pay_status,"查询支付结果超时，请确认客户手机的支付状态。");
                         return;
                     }
@@ -135,7 +135,7 @@ namespace CaldeLix.ui {
                     this.loopFlag = false;
                     Console.WriteLine(msg);
 
-                    pay_status = -1;
+                    pay_status = PAY_STATUS_ERROR;
                     vm.SetPayStatus(pay_status,"支付失败("+msg+")");
 
                 }
