@@ -409,11 +409,11 @@ namespace CaldeLix.dao
             switch (classId)
             {
                 case "999997":
-                    return GetGoodsCount(shopId, 4, classId,key);
+                    return GetGoodsCount(shopId, (int)AppConsts.SearchType.ST_NotRegiste, classId,key);
                 case "999999"://其它
-                    return GetGoodsCount(shopId, 2, classId,key);
+                    return GetGoodsCount(shopId, (int)AppConsts.SearchType.ST_Plu, classId,key);
                 case "999998"://热销
-                    return GetGoodsCount(shopId, 3, classId,key);//获得热销商品数量
+                    return GetGoodsCount(shopId, (int)AppConsts.SearchType.ST_isWarning, classId,key);//获得热销商品数量
                 default://分类
                     return GetGoodsCount(shopId, 1, classId,key);//获得分类数量
             }
@@ -431,11 +431,11 @@ namespace CaldeLix.dao
             switch (classId)
             {
                 case "999997":
-                    return GetGoodsListAll(shopId, 4, classId, limit, page, key);
+                    return GetGoodsListAll(shopId, (int)AppConsts.SearchType.ST_NotRegiste, classId, limit, page, key);
                 case "999999"://其它
-                    return GetGoodsListAll(shopId, 2, classId, limit, page, key);
+                    return GetGoodsListAll(shopId, (int)AppConsts.SearchType.ST_Plu, classId, limit, page, key);
                 case "999998"://热销
-                    return GetGoodsListAll(shopId, 3, classId, limit, page, key);
+                    return GetGoodsListAll(shopId, (int)AppConsts.SearchType.ST_isWarning, classId, limit, page, key);
                 default://分类
                     return GetGoodsListAll(shopId, 1, classId, limit, page, key);
             }

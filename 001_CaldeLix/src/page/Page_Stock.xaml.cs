@@ -646,25 +646,25 @@ namespace CaldeLix.page
             mLastClassId = tag;
             vm.model.curClassName = nm;
             SearchBox.Clear("");
-            // The special categories are recognised by their display text and mapped to search
-            // types 4, 2 and 3. Renaming the text in the class menu silently turns them into
+            // The special categories are recognised by their display text and mapped to their own
+            // search types. Renaming the text in the class menu silently turns them into
             // ordinary class searches.
             if (nm.Equals("无条码商品"))
             {
-                DoSeach(4, "", "");
-                mSearchType = 4;
+                DoSeach((int)AppConsts.SearchType.ST_NotRegiste, "", "");
+                mSearchType = (int)AppConsts.SearchType.ST_NotRegiste;
                 return;
             }
             if (nm.Equals("散称商品"))
             {
-                DoSeach(2, "", "");
-                mSearchType = 2;
+                DoSeach((int)AppConsts.SearchType.ST_Plu, "", "");
+                mSearchType = (int)AppConsts.SearchType.ST_Plu;
                 return;
             }
             if (nm.Equals("预警商品"))
             {
-                DoSeach(3, "", "");
-                mSearchType = 3;
+                DoSeach((int)AppConsts.SearchType.ST_isWarning, "", "");
+                mSearchType = (int)AppConsts.SearchType.ST_isWarning;
                 return;
             }
             //搜索下方商品列表

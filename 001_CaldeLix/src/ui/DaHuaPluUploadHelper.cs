@@ -194,7 +194,7 @@ namespace CaldeLix.ui
                 }
                 else
                 {
-                    list = caldeLixDao.GetGoodsListAll(shopInfo.shopId, 2, "", 0, 1);
+                    list = caldeLixDao.GetGoodsListAll(shopInfo.shopId, (int)AppConsts.SearchType.ST_Plu, "", 0, 1);
                 }
                 if (list != null)
                 {
