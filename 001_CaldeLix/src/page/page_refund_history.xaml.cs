@@ -141,7 +141,7 @@ namespace CaldeLix.page
                     PAGE_TODAY = obj as Page_Refund_History_Detail;
                     // Tab codes are 0 today, 1 yesterday, 2 this week and 3 this month. The code
                     // and the parent are set before the page goes into the frame.
-                    PAGE_TODAY.type = 0;// 今天订单
+                    PAGE_TODAY.type = Page_Refund_History_Detail.TYPE_TODAY;// 今天订单
                     PAGE_TODAY.ParentWindow = this;
                 }
                 Frame_Today.Content = PAGE_TODAY;
@@ -167,7 +167,7 @@ namespace CaldeLix.page
                     // 根据指定路径创建对象
                     object obj = type.Assembly.CreateInstance(pageName);
                     PAGE_YESTODAY = obj as Page_Refund_History_Detail;
-                    PAGE_YESTODAY.type = 1;// 昨天订单
+                    PAGE_YESTODAY.type = Page_Refund_History_Detail.TYPE_YESTODAY;// 昨天订单
                     PAGE_YESTODAY.ParentWindow = this;
                 }
                 Frame_YesToday.Content = PAGE_YESTODAY;
@@ -193,7 +193,7 @@ namespace CaldeLix.page
                     // 根据指定路径创建对象
                     object obj = type.Assembly.CreateInstance(pageName);
                     PAGE_WEEK = obj as Page_Refund_History_Detail;
-                    PAGE_WEEK.type = 2; // 本周订单
+                    PAGE_WEEK.type = Page_Refund_History_Detail.TYPE_WEEK; // 本周订单
                     PAGE_WEEK.ParentWindow = this;
                 }
                 Frame_Week.Content = PAGE_WEEK;
@@ -219,7 +219,7 @@ namespace CaldeLix.page
                     // 根据指定路径创建对象
                     object obj = type.Assembly.CreateInstance(pageName);
                     PAGE_MONTH = obj as Page_Refund_History_Detail;
-                    PAGE_MONTH.type = 3;// 本月订单
+                    PAGE_MONTH.type = Page_Refund_History_Detail.TYPE_MONTH;// 本月订单
                     PAGE_MONTH.ParentWindow = this;
                 }
                 Frame_Month.Content = PAGE_MONTH;

@@ -103,11 +103,11 @@ namespace CaldeLix.utils
              writer.Format = BarcodeFormat.CODE_128;  
           
              int flag = CheckBarcode(label.goodsBarcode.context);
-             if (flag == 1)
+             if (flag == BARCODE_EAN_8)
              {
                  writer.Format = BarcodeFormat.EAN_8;
              }
-             else if (flag == 2)
+             else if (flag == BARCODE_EAN_13)
              {
                  writer.Format = BarcodeFormat.EAN_13;
              }
@@ -170,11 +170,11 @@ namespace CaldeLix.utils
         {
            BarcodeWriter writer = new BarcodeWriter();
            int flag = CheckBarcode(barcode);
-           if (flag == 1)
+           if (flag == BARCODE_EAN_8)
            {
                writer.Format = BarcodeFormat.EAN_8;
            }
-           else if (flag == 2)
+           else if (flag == BARCODE_EAN_13)
            {
                writer.Format = BarcodeFormat.EAN_13;
            }
