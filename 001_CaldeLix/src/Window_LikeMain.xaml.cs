@@ -608,7 +608,7 @@ namespace CaldeLix
         {
             switch (msg)
             {
-                case 257://WM_KEYUP
+                case Consts.WM_KEYUP:
                 case WM_SYSKEYUP://261
                     switch (wParam.ToInt32())
                     {
@@ -689,7 +689,7 @@ namespace CaldeLix
                     }
                     break;
                 case WM_KEYDOWN://256
-                case 260://WM_SYSKEYDOWN
+                case KeyboardEventFlag.WM_SYSKEYDOWN:
                     switch (wParam.ToInt32())
                     {
                         case 8:/* backspace退格键*/
@@ -866,7 +866,7 @@ namespace CaldeLix
             Console.Out.WriteLine(e.Keyboard.key.ToString());
             if (e.Keyboard.deviceName.StartsWith("\\\\?\\HID"))
             {               
-                if (e.Keyboard.key == WH_KEYBOARD_LL)
+                if (e.Keyboard.key == KeyboardHook.VK_ENTER)
                 {
                     string result = sb.ToString();
                     Console.Out.WriteLine("Window_LikeMain Scaner: [" + result + "]");

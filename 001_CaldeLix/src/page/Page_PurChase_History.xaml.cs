@@ -156,12 +156,12 @@ namespace CaldeLix.page
                     ParentWindow.DoEsc();
                     break;
                 case 37:
-                    if (nAction != 0x100) { break; }
+                    if (nAction != Window_LikeMain.WM_KEYDOWN) { break; }
 
                     PrePage();
                     break;
                 case 39:
-                    if (nAction != 0x100) { break; }
+                    if (nAction != Window_LikeMain.WM_KEYDOWN) { break; }
                     NextPage();
                     break;
                 case 13:

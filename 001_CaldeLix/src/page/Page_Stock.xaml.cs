@@ -144,9 +144,9 @@ namespace CaldeLix.page
                     }
                 case KeyboardHook.VK_LEFT:
                     {
-                        // Paging acts only on action 256. Other actions of this key are consumed
+                        // Paging acts only on key-down. Other actions of this key are consumed
                         // with a result of 0.
-                        if (nAction == 256)
+                        if (nAction == Window_LikeMain.WM_KEYDOWN)
                         {
                             PrePage();
                         }
@@ -154,7 +154,7 @@ namespace CaldeLix.page
                     }
                 case KeyboardHook.VK_UP:
                     {
-                        if (nAction == 256)
+                        if (nAction == Window_LikeMain.WM_KEYDOWN)
                         {
                             DoUp();
                         }
@@ -172,7 +172,7 @@ namespace CaldeLix.page
                     }
                 case KeyboardHook.VK_RIGHT:
                     {
-                        if (nAction == 256)
+                        if (nAction == Window_LikeMain.WM_KEYDOWN)
                         {
                             NextPage();
                         }
@@ -186,7 +186,7 @@ namespace CaldeLix.page
                         {
                             break;
                         }
-                        if (nAction == 256)
+                        if (nAction == Window_LikeMain.WM_KEYDOWN)
                         {
                             DoDown();
                         }
@@ -203,11 +203,11 @@ namespace CaldeLix.page
                     }
                 case KeyboardHook.VK_ADD:
                     {
-                        if (nAction == 256)
+                        if (nAction == Window_LikeMain.WM_KEYDOWN)
                         {
                             DoPlus();
                         }
-                        // The search box is cleared on every action of this key, not only on 256.
+                        // The search box is cleared on every action of this key, not only on key-down.
                         SearchBox.Clear("");
                         break;
                     }
@@ -218,7 +218,7 @@ namespace CaldeLix.page
                     }
                 case KeyboardHook.VK_SUBTRACT:
                     {
-                        if (nAction == 256)
+                        if (nAction == Window_LikeMain.WM_KEYDOWN)
                         {
                             DoMinus();
                         }
@@ -278,7 +278,7 @@ namespace CaldeLix.page
                     }
                 case KeyboardHook.VK_ENTER:
                     {
-                        if (nAction == 256)
+                        if (nAction == Window_LikeMain.WM_KEYDOWN)
                         {
                             // Stamped before the barcode is handled so that IsJustFinishScaning
                             // can suppress the Down key for one scan interval after this Enter.

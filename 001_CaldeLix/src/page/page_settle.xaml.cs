@@ -1246,7 +1246,7 @@ namespace CaldeLix.page
             }
             // Every key-down and system key-down is marked handled here, so none reach normal WPF
             // input. Only the digit codes 48 to 57 are collected.
-            if (msg == 256 || msg == WM_SYSKEYDOWN) // WM_KEYDOWN
+            if (msg == Consts.WM_KEYDOWN || msg == WM_SYSKEYDOWN)
             {
                 Utils.ShowDebug("msg");
                 if (isFirst)

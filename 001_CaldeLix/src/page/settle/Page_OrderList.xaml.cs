@@ -720,7 +720,7 @@ namespace CaldeLix.page.settle
                 return IntPtr.Zero;
             }
 
-            if (msg == 0x100 || msg == WM_SYSKEYDOWN)
+            if (msg == Consts.WM_KEYDOWN || msg == WM_SYSKEYDOWN)
             {
                 CaldeLix.utils.Utils.ShowDebug("msg");
                 if (isFirst)
