@@ -661,7 +661,7 @@ namespace CaldeLix
 
                     // Enter within 500 ms of the last digit is swallowed and reported as true.
                     // Later Enters pass and return false.
-                    if (DateTime.Now.Subtract(lastDateTime).TotalMilliseconds > 500)
+                    if (DateTime.Now.Subtract(lastDateTime).TotalMilliseconds > Consts.SCAN_ONE_INTERVAL_MSC)
                     {
                         flag = false;
                     }

@@ -454,7 +454,7 @@ namespace CaldeLix.page
                     // a scanner sends it. An Enter typed after a pause is ignored. Only goods with
                     // delFlg "0" are matched, and the first match is used if a barcode occurs more
                     // than once.
-                    if (now13.Subtract(lastDateTime).TotalMilliseconds <= 1000)
+                    if (now13.Subtract(lastDateTime).TotalMilliseconds <= Consts.SCAN_INTERVAL_MSC)
                     {
                         using (likedbEntities db = new likedbEntities())
                         {

@@ -102,7 +102,7 @@ namespace CaldeLix.page
                             // Enter counts as the end of a scan only if it follows the previous
                             // key within 1000 ms, which separates scanner bursts from manual
                             // typing.
-                            if (ts.TotalMilliseconds <= 1000) {
+                            if (ts.TotalMilliseconds <= Consts.SCAN_INTERVAL_MSC) {
                                 using (var db = new likedbEntities()) {
                                     // The receipt barcode is the order number without the shop id
                                     // (EscCommand.PrintTicket); only orders the history lists show
@@ -138,7 +138,7 @@ namespace CaldeLix.page
 
                         // A digit more than 500 ms after the previous key starts a fresh buffer,
                         // so stray keystrokes do not prefix a later scan.
-                        if (ts.TotalMilliseconds > 500) {
+                        if (ts.TotalMilliseconds > Consts.SCAN_ONE_INTERVAL_MSC) {
                             sb.Clear();
                         }
                         sb.Append(Utils.getInputCode(nCode));

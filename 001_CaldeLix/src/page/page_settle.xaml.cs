@@ -1259,7 +1259,7 @@ namespace CaldeLix.page
                 {
                     // A gap over 500 ms since the previous key starts a new buffer. This buffer
                     // and lastDateTime are the same fields the keyboard hook uses.
-                    if (DateTime.Now.Subtract(lastDateTime).TotalMilliseconds > 500)
+                    if (DateTime.Now.Subtract(lastDateTime).TotalMilliseconds > Consts.SCAN_ONE_INTERVAL_MSC)
                     {
                         sb.Clear();
                     }

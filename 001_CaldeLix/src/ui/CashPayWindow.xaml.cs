@@ -206,7 +206,7 @@ namespace CaldeLix.ui
             switch (e.Key)
             {
                 case Key.Return:
-                    if (payFinish||DateTime.Now.Subtract(lastDateTime).TotalMilliseconds > 500)
+                    if (payFinish||DateTime.Now.Subtract(lastDateTime).TotalMilliseconds > Consts.SCAN_ONE_INTERVAL_MSC)
                     {
                         doPay();
                     }

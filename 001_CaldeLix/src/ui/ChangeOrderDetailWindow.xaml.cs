@@ -177,7 +177,7 @@ namespace CaldeLix.ui
                     // trailing Return is ignored. A digit at 0 ms followed by Return at 120 ms
                     // does nothing, while Return at 600 ms confirms. When payFinish is true, the
                     // check is skipped.
-                    if (payFinish || DateTime.Now.Subtract(lastDateTime).TotalMilliseconds > 500)
+                    if (payFinish || DateTime.Now.Subtract(lastDateTime).TotalMilliseconds > Consts.SCAN_ONE_INTERVAL_MSC)
                     {
                         this.doPay();
                     }

@@ -732,7 +732,7 @@ namespace CaldeLix.page.settle
                 // key starts a new buffer, which separates one scanner burst from the next.
                 if (48 <= wParam.ToInt32() && wParam.ToInt32() <= 57)
                 {
-                    if (DateTime.Now.Subtract(lastDateTime).TotalMilliseconds > 500d)
+                    if (DateTime.Now.Subtract(lastDateTime).TotalMilliseconds > Consts.SCAN_ONE_INTERVAL_MSC)
                     {
                         sb.Clear();
                     }
