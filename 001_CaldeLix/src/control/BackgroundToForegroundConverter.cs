@@ -42,7 +42,7 @@ namespace CaldeLix.control
         {
             // Weighted luma 0.299R + 0.587G + 0.114B. For example, pure red (255,0,0) gives 76, so
             // 255 - 76 = 179.
-            int num = System.Convert.ToInt32((double) ((bg.R * 0.299) + (bg.G * 0.587)) + (bg.B * 0.114));
+            int num = System.Convert.ToInt32(((bg.R * 0.299) + (bg.G * 0.587)) + (bg.B * 0.114));
             int num2 = 0xff - num;
             // 0x69 is 105, so white text is chosen when luma is at most 150 and black above that.
             return ((num2 >= 0x69) ? Colors.White : Colors.Black);

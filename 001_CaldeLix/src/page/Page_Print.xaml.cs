@@ -675,8 +675,8 @@ namespace CaldeLix.page
             // height, which puts the bars at the top of the box shifted by vOffset and leaves room
             // for the text under them.
             label_barcode.Margin = new Thickness(
-                ldif + (double)rW * (mLabel.goodsBarcode.left + hOffset) / (double)mLabel.width,
-                tdif + ((double)rH * (mLabel.goodsBarcode.top + mLabel.goodsBarcode.height + vOffset) / (double)mLabel.height) - zxingHeight,
+                ldif + rW * (mLabel.goodsBarcode.left + hOffset) / (double)mLabel.width,
+                tdif + (rH * (mLabel.goodsBarcode.top + mLabel.goodsBarcode.height + vOffset) / (double)mLabel.height) - zxingHeight,
                 0, 0);
             label_barcode.Stretch = Stretch.UniformToFill;
 

@@ -1074,7 +1074,7 @@ namespace CaldeLix.page
                     t += item.purchaseOrderQuantity;
 
 
-                    total += (double)(item.purchaseOrderQuantity * item.purchasePrice);
+                    total += item.purchaseOrderQuantity * item.purchasePrice;
 
                     // Data starts at index 7, directly under the header row at index 6, which is
                     // Excel row 7.
@@ -1109,7 +1109,7 @@ namespace CaldeLix.page
                     cell = rowheader.CreateCell(5);
                 cell.SetCellType(CellType.Numeric); //设置类型为数字
 
-                    cell.SetCellValue((double)(item.purchaseOrderQuantity));
+                    cell.SetCellValue(item.purchaseOrderQuantity);
 
                     cell.CellStyle = style_number;
 
@@ -1577,16 +1577,16 @@ ParentWindow.ShowDarkBg(true);
                 // The top line holds the brand at left and the phone at right, both at y = 10. The
                 // footer holds the site at right and the page number centred, both at canvas
                 // height - 26 = 1043.
-                canvas.Children.Add(TextOut((int)20, (int)10, "示例科技.立刻收银"));
-            canvas.Children.Add(TextOutAlianRight(canvas,20,(int)10, "咨询电话：000-00000000"));
+                canvas.Children.Add(TextOut(20, 10, "示例科技.立刻收银"));
+            canvas.Children.Add(TextOutAlianRight(canvas,20,10, "咨询电话：000-00000000"));
             canvas.Children.Add(TextOutAlianRight(canvas,20,(int)(canvas.Height-26), "官网：http://www.shop.example"));
 
             tbl_ShopInfo mShopInfo = CaldeLix.dao.caldeLixDao.GetShopInfo(mShopId);
 
                 // Shop name and order number are centred at 42 and 62, above the column titles at
                 // 90.
-                canvas.Children.Add(TextOutAlianCenter(canvas,(int)(42), "店铺名称：" + mShopInfo.shopName,14));
-                canvas.Children.Add(TextOutAlianCenter( canvas, (int)(62), "进货单号：" + vm.model.PURCHASE_ORDER_ID,14));
+                canvas.Children.Add(TextOutAlianCenter(canvas,42, "店铺名称：" + mShopInfo.shopName,14));
+                canvas.Children.Add(TextOutAlianCenter( canvas, 62, "进货单号：" + vm.model.PURCHASE_ORDER_ID,14));
                 canvas.Children.Add(TextOutAlianCenter( canvas, (int)(canvas.Height-26), "第 " + pageNo.ToString() + " 页",14));
 
             double rowHeight = 0;

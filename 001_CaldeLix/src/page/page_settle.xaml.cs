@@ -78,7 +78,7 @@ namespace CaldeLix.page
             // wider margins. On smaller screens the normal and small margins are the same.
             var workingRectangle = System.Windows.Forms.Screen.PrimaryScreen.Bounds;
             int height = workingRectangle.Height;
-            int width = (int)System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width;
+            int width = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width;
             if (width >= 1024 && height >= 768)
             {
                 mCenterNormalMargin = new Thickness(10, 0, 10, 10);

@@ -137,9 +137,9 @@ namespace CaldeLix.bean.db
         {
             orderId = tbl.orderId;
             shopId = tbl.shopId;
-            saleAmount = (double)tbl.saleAmount;
+            saleAmount = tbl.saleAmount;
             // A missing refund amount is read as 0.
-            refundAmount = (double)(tbl.refundAmount.HasValue ? tbl.refundAmount.Value : 0);
+            refundAmount = tbl.refundAmount.HasValue ? tbl.refundAmount.Value : 0;
             orderStatus = tbl.orderStatus;
             paymentMode = tbl.paymentMode;
             clerkId = tbl.clerkId;
@@ -158,11 +158,11 @@ namespace CaldeLix.bean.db
             delFlg = tbl.delFlg;
             // The row must carry a print count, since reading Value on an empty count throws and
             // no fallback is given here.
-            printNumber = (int)tbl.printNumber.Value;
-            discountedTotalPrice = (double)tbl.discountedTotalPrice;
-            preferentialPrice = (double)tbl.preferentialPrice;
-            oddChange = (double)tbl.oddChange;
-            cashReceipt = (double)tbl.cashReceipt;
+            printNumber = tbl.printNumber.Value;
+            discountedTotalPrice = tbl.discountedTotalPrice;
+            preferentialPrice = tbl.preferentialPrice;
+            oddChange = tbl.oddChange;
+            cashReceipt = tbl.cashReceipt;
             isModified = tbl.isModified;
             vipId = tbl.vipId;
         }
