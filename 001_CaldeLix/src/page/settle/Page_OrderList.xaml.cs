@@ -742,10 +742,6 @@ namespace CaldeLix.page.settle
                 {
                     //扫码回车が入力される場合
                 }
-                else
-                {
-                    int iiii = wParam.ToInt32();
-                }
                 // Every key-down and system key-down is marked handled, including Enter and
                 // non-digit keys, so none of them reach the normal WPF key handling.
                 handled = true;
