@@ -162,20 +162,20 @@ namespace CaldeLix
             client.ExecuteAsync<SendConfirmRes>(request, delegate (IRestResponse<SendConfirmRes> response) {
                 // -1 marks a failed transport or an unreadable body. It is never "0", so Func
                 // treats it as an error.
-                int num = -1;
-                string str = "";
+                int returnCode = -1;
+                string message = "";
                 this.responseLogin = response.Data;
                 if ((response.StatusCode != System.Net.HttpStatusCode.OK) || (this.responseLogin == null))
                 {
-                    str = Consts.MSG_NETWORK_ERROR;
+                    message = Consts.MSG_NETWORK_ERROR;
                 }
                 else
                 {
-                    num = this.responseLogin.returnCode;
-                    str = this.responseLogin.message;
+                    returnCode = this.responseLogin.returnCode;
+                    message = this.responseLogin.message;
                 }
                 // Invoke blocks this callback thread until the UI thread has run Func.
-                System.Windows.Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new DeleFunc(this.Func), new string[] { num.ToString(), str });
+                System.Windows.Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new DeleFunc(this.Func), new string[] { returnCode.ToString(), message });
             });
         }
 
@@ -187,30 +187,30 @@ namespace CaldeLix
         {
             RestClient client = new RestClient(Consts.HOST);
             RestRequest request = new RestRequest("/likeServer/user/login", Method.POST);
-            LoginReq obj2 = new LoginReq();
+            LoginReq loginReq = new LoginReq();
             this.phoneNum = this.txtPhoneNum.Text;
-            obj2.phone = this.phoneNum;
-            obj2.verificationCode = this.txtConfirm.Text;
-            obj2.shopId = Utils.GetTmpVal("SHOP_ID");
-            obj2.cashierFlg = "1";
-            request.AddJsonBody(obj2);
+            loginReq.phone = this.phoneNum;
+            loginReq.verificationCode = this.txtConfirm.Text;
+            loginReq.shopId = Utils.GetTmpVal("SHOP_ID");
+            loginReq.cashierFlg = "1";
+            request.AddJsonBody(loginReq);
             request.AddHeader("Content-Type", "application/json; charset=utf-8");
             request.AddHeader("Accept", "application/json");
             client.ExecuteAsync<LoginResultBean>(request, delegate (IRestResponse<LoginResultBean> response) {
-                int num;
-                string str;
+                int returnCode;
+                string message;
                 LoginResultBean data = response.Data;
                 if ((response.StatusCode != System.Net.HttpStatusCode.OK) || (data == null))
                 {
-                    num = -1;
-                    str = Consts.MSG_NETWORK_ERROR;
+                    returnCode = -1;
+                    message = Consts.MSG_NETWORK_ERROR;
                 }
                 else
                 {
-                    num = data.returnCode;
-                    str = data.message;
+                    returnCode = data.returnCode;
+                    message = data.message;
                 }
-                System.Windows.Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new DelLoginFunc(this.LoginFunc), new string[] { num.ToString(), str });
+                System.Windows.Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new DelLoginFunc(this.LoginFunc), new string[] { returnCode.ToString(), message });
             });
         }
 

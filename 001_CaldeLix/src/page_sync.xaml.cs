@@ -1004,21 +1004,21 @@ namespace CaldeLix
 
         private void UpdateConfirm()
         {
-            bool resX = true;
+            bool updateNow = true;
             ConfirmDialogWindow updateDlg = new ConfirmDialogWindow("发现新版本，确定更新吗");
             updateDlg.Owner = ParentWindow;
             bool? blResultYesNo = updateDlg.ShowDialog();
 
             if (blResultYesNo.HasValue)
             {
-                bool blChoiceB = blResultYesNo.GetValueOrDefault();
-                if (!blChoiceB)
+                bool confirmed = blResultYesNo.GetValueOrDefault();
+                if (!confirmed)
                 {
                     // update later
                    this.downloadShop();
                 }
                 else
-                    if (blChoiceB == resX)
+                    if (confirmed == updateNow)
                     {
                         // update ok
                         Process.Start("CaldeLixRepair");

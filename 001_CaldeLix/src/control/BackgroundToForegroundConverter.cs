@@ -23,11 +23,11 @@ namespace CaldeLix.control
             if (brush != null)
             {
                 Color color = this.IdealTextColor(brush.Color);
-                SolidColorBrush brush2 = new SolidColorBrush(color);
+                SolidColorBrush textBrush = new SolidColorBrush(color);
                 // A frozen brush can be shared across threads and cannot be changed after it is
                 // returned.
-                brush2.Freeze();
-                return brush2;
+                textBrush.Freeze();
+                return textBrush;
             }
             // Null or non-solid brushes fall back to white text.
             return Brushes.White;
@@ -42,10 +42,10 @@ namespace CaldeLix.control
         {
             // Weighted luma 0.299R + 0.587G + 0.114B. For example, pure red (255,0,0) gives 76, so
             // 255 - 76 = 179.
-            int num = System.Convert.ToInt32(((bg.R * 0.299) + (bg.G * 0.587)) + (bg.B * 0.114));
-            int num2 = 0xff - num;
+            int luma = System.Convert.ToInt32(((bg.R * 0.299) + (bg.G * 0.587)) + (bg.B * 0.114));
+            int inverseLuma = 0xff - luma;
             // 0x69 is 105, so white text is chosen when luma is at most 150 and black above that.
-            return ((num2 >= 0x69) ? Colors.White : Colors.Black);
+            return ((inverseLuma >= 0x69) ? Colors.White : Colors.Black);
         }
 
         public static BackgroundToForegroundConverter Instance

@@ -210,9 +210,9 @@ namespace CaldeLix.dao
                         // written.
                         if (tmp >= 1000 || total == shopInfo.goodsInfoList.Count())
                         {
-                            int result2 = db.SaveChanges();
-                            result += result2;
-                            Console.WriteLine("本次商品信息=[" + result2 + "]条入库完毕");
+                            int batchSaved = db.SaveChanges();
+                            result += batchSaved;
+                            Console.WriteLine("本次商品信息=[" + batchSaved + "]条入库完毕");
                             Console.WriteLine("总共商品信息=[" + total + "]条入库完毕");
                             tmp = 0;
                         }

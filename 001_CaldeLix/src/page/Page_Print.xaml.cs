@@ -1490,11 +1490,11 @@ namespace CaldeLix.page
             // installer are ignored.
             try
             {
-                PrintCapabilities scapabilities = _printQueue.GetPrintCapabilities();
-                ReadOnlyCollection<PageMediaSize> sm = scapabilities.PageMediaSizeCapability;
-                foreach (var smm in sm)
+                PrintCapabilities capabilities = _printQueue.GetPrintCapabilities();
+                ReadOnlyCollection<PageMediaSize> mediaSizes = capabilities.PageMediaSizeCapability;
+                foreach (var mediaSize in mediaSizes)
                 {
-                    Console.WriteLine(smm.ToString());
+                    Console.WriteLine(mediaSize.ToString());
                 }
             }
             catch (Exception printEx)

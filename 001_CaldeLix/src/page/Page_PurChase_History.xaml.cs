@@ -1234,12 +1234,12 @@ namespace CaldeLix.page
             doc.Close();
             package.Close();
 
-            XpsDocument ss = new XpsDocument("print.xps", FileAccess.ReadWrite);
+            XpsDocument previewDoc = new XpsDocument("print.xps", FileAccess.ReadWrite);
 ParentWindow.ShowDarkBg(true);
 
             Window_Print_Preview dlg = new Window_Print_Preview();
-            dlg.doc.Document = ss.GetFixedDocumentSequence();
-            ss.Close();
+            dlg.doc.Document = previewDoc.GetFixedDocumentSequence();
+            previewDoc.Close();
             dlg.ShowDialog();
 
             ParentWindow.ShowDarkBg(false);

@@ -108,20 +108,20 @@ namespace CaldeLix.page
         public void InitFunc(List<tbl_OrderInfo> orderList)
         {
             ((RefundHistoryDetailVM)this.DataContext).model.HISTORY_ORDER_DETAIL_INFO.Clear();
-            foreach (var model2 in orderList)
+            foreach (var order in orderList)
             {
                 // A positive discounted total replaces the sale amount. For example, 100 with
                 // discounted total 80 and preferential 5 gives 75, and with discounted total 0 it
                 // gives 95.
-                if (model2.discountedTotalPrice > 0)
+                if (order.discountedTotalPrice > 0)
                 {
-                    model2.saleAmount = model2.discountedTotalPrice;
+                    order.saleAmount = order.discountedTotalPrice;
                 }
 
                 // Only the listed row shows the amount paid; selection hands the parent the stored
                 // order.
-                model2.saleAmount -= model2.preferentialPrice;
-                ((RefundHistoryDetailVM)this.DataContext).model.HISTORY_ORDER_DETAIL_INFO.Add(model2);
+                order.saleAmount -= order.preferentialPrice;
+                ((RefundHistoryDetailVM)this.DataContext).model.HISTORY_ORDER_DETAIL_INFO.Add(order);
                 isDataLoaded = true;
             }
 

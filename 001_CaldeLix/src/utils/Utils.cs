@@ -560,10 +560,10 @@ namespace CaldeLix.utils
                 // The input here is in milliseconds, unlike JavaToUtc. "0000" multiplies by 10000
                 // ticks per millisecond. The epoch is converted to local time, so the result is
                 // local time.
-                long timeStamp2 = long.Parse(timeStamp + "0000"); //毫秒转换为Ticks
+                long ticks = long.Parse(timeStamp + "0000"); //毫秒转换为Ticks
 
                 //把Ticks转换为TimeSpan对象
-                TimeSpan toNow = new TimeSpan(timeStamp2);
+                TimeSpan toNow = new TimeSpan(ticks);
 
                 //时间相加
                 dt = start.Add(toNow);
@@ -684,7 +684,7 @@ namespace CaldeLix.utils
         /// <returns></returns>
         public static Boolean IsCashOnly(string strText)
         {
-            bool o_boo = false;
+            bool isMatch = false;
             // Matches digits with an optional 1 or 2 decimals. "12", "12.5" and "12.50" pass;
             // ".5", "12.", "-1" and "1,000" fail.
             String regex = "^[0-9]+(\\.([0-9]{1,2}))?$";
@@ -692,63 +692,63 @@ namespace CaldeLix.utils
             {
                 if (System.Text.RegularExpressions.Regex.IsMatch(strText, regex))
                 {
-                    o_boo = true;
+                    isMatch = true;
                 }
                 else
                 {
-                    o_boo = false;
+                    isMatch = false;
                 }
             }
             else
             {
-                o_boo = false;
+                isMatch = false;
             }
-            return o_boo;
+            return isMatch;
         }
         public static Boolean IsNumberOnly(string strText)
         {
-            bool o_boo = false;
+            bool isMatch = false;
             // One or more digits only: no sign, no decimal point. Leading zeros are allowed.
             String regex = "^[0-9]+$";
             if (!String.IsNullOrEmpty(strText))
             {
                 if (System.Text.RegularExpressions.Regex.IsMatch(strText, regex))
                 {
-                    o_boo = true;
+                    isMatch = true;
                 }
                 else
                 {
-                    o_boo = false;
+                    isMatch = false;
                 }
             }
             else
             {
-                o_boo = false;
+                isMatch = false;
             }
-            return o_boo;
+            return isMatch;
         }
 
         public static Boolean IsPluCode(string strText)
         {
-            bool o_boo = false;
+            bool isMatch = false;
             // Exactly three digits starting with 0, so "000" to "099".
             String regex = "^[0][0-9][0-9]$";
             if (!String.IsNullOrEmpty(strText))
             {
                 if (System.Text.RegularExpressions.Regex.IsMatch(strText, regex))
                 {
-                    o_boo = true;
+                    isMatch = true;
                 }
                 else
                 {
-                    o_boo = false;
+                    isMatch = false;
                 }
             }
             else
             {
-                o_boo = false;
+                isMatch = false;
             }
-            return o_boo;
+            return isMatch;
         }
 	}
 }

@@ -865,15 +865,15 @@ namespace CaldeLix.page.settle
 
         private void ShowWeightDlg()
         {
-            // gf is null when nothing is selected, and it is passed on as is.
-            tbl_GoodsInfo gf = plulist.SelectedItem as tbl_GoodsInfo;
-            _page_settle.ShowWeightDlg(gf);
+            // selectedGoods is null when nothing is selected, and it is passed on as is.
+            tbl_GoodsInfo selectedGoods = plulist.SelectedItem as tbl_GoodsInfo;
+            _page_settle.ShowWeightDlg(selectedGoods);
         }
         private void Row_DoubleClick(object sender, MouseButtonEventArgs e)
         {
-            tbl_GoodsInfo gf = plulist.SelectedItem as tbl_GoodsInfo;
+            tbl_GoodsInfo selectedGoods = plulist.SelectedItem as tbl_GoodsInfo;
             // A double-click with no selected goods item does nothing.
-            if (gf != null)
+            if (selectedGoods != null)
             {
                 DoEnter();
             }
