@@ -171,24 +171,24 @@ namespace CloudServer
             }
             long since = 0;
             if (c.Param("initShopFlg") != "1" && long.TryParse(c.Param("lastDownloadSynTime"), out var last)) since = last / 1000;
-            JsonArray L(string t) => new JsonArray(Table(t).Where(r => Num(r, "_syn") >= since).Select(r => (JsonNode)Out(r)).ToArray());
+            JsonArray ChangedRows(string t) => new JsonArray(Table(t).Where(r => Num(r, "_syn") >= since).Select(r => (JsonNode)Out(r)).ToArray());
             res["returnCode"] = 0;
             res["downloadSycTime"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-            res["roleInfoList"] = L("roles");
-            res["paymentModeInfoList"] = L("paymentModes");
-            res["orderStatusInfoList"] = L("orderStatuses");
-            res["personInfoList"] = L("persons");
-            res["userInfoList"] = L("users");
-            res["classInfoList"] = L("classes");
-            res["divisionInfoList"] = L("divisions");
-            res["goodsInfoList"] = L("goods");
+            res["roleInfoList"] = ChangedRows("roles");
+            res["paymentModeInfoList"] = ChangedRows("paymentModes");
+            res["orderStatusInfoList"] = ChangedRows("orderStatuses");
+            res["personInfoList"] = ChangedRows("persons");
+            res["userInfoList"] = ChangedRows("users");
+            res["classInfoList"] = ChangedRows("classes");
+            res["divisionInfoList"] = ChangedRows("divisions");
+            res["goodsInfoList"] = ChangedRows("goods");
             res["shopInfo"] = Out(shop);
-            res["orderInfoList"] = L("orders");
-            res["orderDetailInfoList"] = L("orderDetails");
-            res["permissionInfoList"] = L("permissions");
-            res["mluCdinflst"] = L("multiCodes");
-            res["virGoodslst"] = L("virtualGoods");
-            res["vipInflst"] = L("vips");
+            res["orderInfoList"] = ChangedRows("orders");
+            res["orderDetailInfoList"] = ChangedRows("orderDetails");
+            res["permissionInfoList"] = ChangedRows("permissions");
+            res["mluCdinflst"] = ChangedRows("multiCodes");
+            res["virGoodslst"] = ChangedRows("virtualGoods");
+            res["vipInflst"] = ChangedRows("vips");
             return res;
         }
 
@@ -197,13 +197,13 @@ namespace CloudServer
         {
             if (!ShopOk(shopId)) return Res(-1, "店铺编号不存在");
             if (c.Body == null) return Res(-4, "数据错误");
-            int n = Upsert("orders", c.Body["orderInfoList"] as JsonArray, "orderId", OrderStr, OrderNum, shopId);
-            int m = Upsert("orderDetails", c.Body["orderDetailInfoList"] as JsonArray, "orderDetailId", DetailStr, DetailNum, null);
-            Console.WriteLine("[upload] shop " + shopId + " tablet " + Str(c.Body, "tabletSerialnNumber") + ": " + n + " orders, " + m + " details");
+            int orderCount = Upsert("orders", c.Body["orderInfoList"] as JsonArray, "orderId", OrderStr, OrderNum, shopId);
+            int detailCount = Upsert("orderDetails", c.Body["orderDetailInfoList"] as JsonArray, "orderDetailId", DetailStr, DetailNum, null);
+            Console.WriteLine("[upload] shop " + shopId + " tablet " + Str(c.Body, "tabletSerialnNumber") + ": " + orderCount + " orders, " + detailCount + " details");
             var r = Res(0, "");
             r["shopId"] = shopId;
-            r["orderCount"] = n;
-            r["orderDetailCount"] = m;
+            r["orderCount"] = orderCount;
+            r["orderDetailCount"] = detailCount;
             return r;
         }
 
