@@ -136,14 +136,6 @@ namespace CaldeLix.page
                     case 39:
                         EditingCommands.MoveRightByCharacter.Execute(null, tb);
                         break;
-                    case 110:
-                        if (!tb.IsReadOnly)
-                        {
-                            int start = tb.SelectionStart;
-                            tb.SelectedText = ".";
-                            tb.Select(start + 1, 0);
-                        }
-                        break;
                 }
                 return 0;
             }

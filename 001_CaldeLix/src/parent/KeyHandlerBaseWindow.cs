@@ -54,7 +54,7 @@ namespace CaldeLix.parent
 
         private IntPtr HwndHook(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
         {
-            if (keyHookProc == null)
+            if (keyHookProc == null || (msg != WM_KEYDOWN && msg != WM_SYSKEYDOWN && msg != WM_KEYUP && msg != WM_SYSKEYUP))
             {
                 return IntPtr.Zero;
             }
