@@ -7,14 +7,14 @@ namespace CaldeLixRepair
     public class Utils
     {
         //从版本信息得到数字版本
-        public static int GetIntEdition(string exePath)
+        public static long GetIntEdition(string exePath)
         {
-            int intVerInt = 0;
+            long intVerInt = 0;
             try
             {
                 FileVersionInfo fv = FileVersionInfo.GetVersionInfo(exePath);
-                intVerInt = (fv.FileMajorPart << 24) + (fv.FileMinorPart << 16) +
-                                    (fv.FileBuildPart << 8) + fv.FilePrivatePart;
+                intVerInt = ((long)fv.FileMajorPart << 48) + ((long)fv.FileMinorPart << 32) +
+                                    ((long)fv.FileBuildPart << 16) + fv.FilePrivatePart;
             }
             catch (Exception ex)
             {
@@ -24,14 +24,14 @@ namespace CaldeLixRepair
         }
 
         //从字符串版本得到数字版本
-        public static int GetIntEditionStr(string strVersion)
+        public static long GetIntEditionStr(string strVersion)
         {
-            int intVerInt = 0;
+            long intVerInt = 0;
             try
             {
                 string[] strVerParts = strVersion.Split('.');
-                intVerInt = (int.Parse(strVerParts[0]) << 24) + (int.Parse(strVerParts[1]) << 16) +
-                                    (int.Parse(strVerParts[2]) << 8) + int.Parse(strVerParts[3]);
+                intVerInt = ((long)int.Parse(strVerParts[0]) << 48) + ((long)int.Parse(strVerParts[1]) << 32) +
+                                    ((long)int.Parse(strVerParts[2]) << 16) + int.Parse(strVerParts[3]);
             }
             catch (Exception ex)
             {

@@ -57,7 +57,7 @@ namespace CaldeLix.Tests
             Assert.Null(caldeLixDao.ScanBarcode("6901234567000", Shop));
         }
 
-        /// <summary>SearchGoodsWindow matches the end of a barcode and leaves deleted goods out.</summary>
+        /// <summary>SearchGoodsWindow matches the end of a barcode (or, with none, a keyword in the name) and leaves deleted goods out.</summary>
         [LikeDbFact]
         public void SearchGoodsMatchesBarcodeEnding()
         {
@@ -67,6 +67,7 @@ namespace CaldeLix.Tests
             Goods("G3", "6901234500000");
             Assert.Equal("G1", Assert.Single(caldeLixDao.GetGoodsList("67892", "")).goodsId);
             Assert.Null(caldeLixDao.GetGoodsList("11111", ""));
+            Assert.Equal("G3", Assert.Single(caldeLixDao.GetGoodsList("", "sG3")).goodsId);
         }
 
         /// <summary>Page_GoodsByClass pages of 12 by class; 无条码商品 and 散称商品 map to their own searches.</summary>

@@ -17,6 +17,14 @@ namespace CaldeLix.Tests
             Assert.Equal("38272591", DaHua.getHexStringM("苹果"));
         }
 
+        // J5: Page_Sync offers an update only when update.json's ver is newer than caldelix.exe's,
+        // part by part, also past 255.
+        [Fact]
+        public void UpdateVersionComparesPartByPart()
+        {
+            Assert.True(Utils.GetIntEditionStr("1.0.300.0") < Utils.GetIntEditionStr("1.1.0.0"));
+        }
+
         // The receipt and drawer transport follows KEY_TICKET_TYPE.
         [LikeDbFact]
         public void TicketPrinterPortFollowsSetting()

@@ -74,9 +74,10 @@ namespace CaldeLix.dao
                 else
                 {
                     // Matches barcodes by their ending, so a partial scan of the last digits finds
-                    // the product.
-                    var query1 = dbEntity.tbl_GoodsInfo
-                        .Where(c => c.goodsBarCode.EndsWith(barcode));
+                    // the product; with no barcode, the keyword is looked for in the name.
+                    var query1 = string.IsNullOrEmpty(barcode)
+                        ? dbEntity.tbl_GoodsInfo.Where(c => c.goodsName.Contains(keyword))
+                        : dbEntity.tbl_GoodsInfo.Where(c => c.goodsBarCode.EndsWith(barcode));
 
                     var query2 = query1.Where(c => c.delFlg == "0");
 

@@ -615,13 +615,13 @@ namespace CaldeLix.utils
         /// </summary>
         /// <param name="exePath">アプリケーションパス</param>
         /// <returns>整数バージョン</returns>
-        public static int GetIntEdition(string exePath)
+        public static long GetIntEdition(string exePath)
         {
-            int vValue = 0;
+            long vValue = 0;
             try
             {
                 FileVersionInfo vFileVersion = FileVersionInfo.GetVersionInfo(exePath);
-                vValue = (vFileVersion.FileMajorPart << 0x18) + (vFileVersion.FileMinorPart << 0x10) + (vFileVersion.FileBuildPart << 8) +
+                vValue = ((long)vFileVersion.FileMajorPart << 0x30) + ((long)vFileVersion.FileMinorPart << 0x20) + ((long)vFileVersion.FileBuildPart << 0x10) +
                     vFileVersion.FilePrivatePart;
             }
             catch (Exception exception)
@@ -636,15 +636,15 @@ namespace CaldeLix.utils
         /// </summary>
         /// <param name="strVersion">アプリバージョン</param> 
         /// <returns>整数バージョン</returns>
-        public static int GetIntEditionStr(string strVersion)
+        public static long GetIntEditionStr(string strVersion)
         {
-            int vValue = 0;
+            long vValue = 0;
             try
             {
                 string[] verSet = strVersion.Split('.');
                 // Same packing from a string. Fewer than four parts or a non-numeric part returns
                 // 0.
-                vValue = (int.Parse(verSet[0]) << 0x18) + (int.Parse(verSet[1]) << 0x10) + (int.Parse(verSet[2]) << 8) +
+                vValue = ((long)int.Parse(verSet[0]) << 0x30) + ((long)int.Parse(verSet[1]) << 0x20) + ((long)int.Parse(verSet[2]) << 0x10) +
                     int.Parse(verSet[3]);
             }
             catch (Exception exception)
